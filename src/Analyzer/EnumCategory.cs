@@ -1,0 +1,10 @@
+namespace TrackBack.Analyzer
+{
+    /// <summary>
+    /// Implicit values follow declaration order; reordering members changes their numbers.
+    /// </summary>
+    public enum EnumCategory
+    {
+        ADVERTISEMENT, COOKIE, IMAGE, SOCIAL_MEDIA, TRACKER
+    }
+}

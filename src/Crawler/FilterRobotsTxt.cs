@@ -1,0 +1,182 @@
+using RobotsTxt;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace TrackBack.Crawler
+{
+    /// <summary>
+    /// Drops URLs disallowed by their host's robots.txt for the user agent "Trackback". Results are
+    /// cached per authority for the life of this instance.
+    /// </summary>
+    class FilterRobotsTxt : AbstractFilterDecorator
+    {
+        private ConcurrentQueue<string> filteredUrlsQueue;
+        private ConcurrentDictionary<string, Robots> robotsDictionary = new ConcurrentDictionary<string, Robots>();
+
+        public FilterRobotsTxt(IFilter filter)
+            : base(filter)
+        {        
+        }
+
+        public override List<string> filter(List<string> urlsToFilter)
+        {
+            List<string> filteredUrlsList;
+            List<string> filteredList1 = prevFilter.filter(urlsToFilter);
+
+            filteredUrlsQueue = new ConcurrentQueue<string>();
+
+            // Runs in parallel, so the output order does not follow the input order.
+            Parallel.ForEach(filteredList1, (url) =>
+            {
+                filterSingleUrl(url);
+            });
+
+            filteredUrlsList = filteredUrlsQueue.ToList();
+            return filteredUrlsList;
+        }
+
+        private void filterSingleUrl(string url)
+        {
+            Robots robot;
+            Uri uri = new Uri(url);
+            // The check and the add are not atomic, so two threads can both fetch the same host;
+            // TryAdd keeps the first result.
+            if (robotsDictionary.ContainsKey(uri.Authority))
+            {
+                 robot = robotsDictionary[uri.Authority];
+            }
+            else
+            {
+                 robot = getRobots(uri.Authority,true);
+                 robotsDictionary.TryAdd(uri.Authority, robot);
+            }
+
+            if (robot.IsPathAllowed("Trackback", url))
+            {
+                filteredUrlsQueue.Enqueue(url);
+            }
+            else
+            {
+                Controller.Log.notifyError(@"http://" + uri.Authority + @"/robots.txt does not allow crawling of the url: " + url, System.Diagnostics.EventLogEntryType.Information, this.GetType().Name);
+            }
+        }
+
+        private Robots getRobots(string mainUrl, bool firstTry)
+        {
+            string robotsUrl = redirect(@"http://" + mainUrl + @"/" + @"robots.txt");
+
+            var request = WebRequest.CreateHttp(robotsUrl);
+            request.AllowAutoRedirect = false;
+
+            // If the fetch fails, an empty rule set is used, and it allows every path.
+            Robots robots = new Robots("");
+
+            try
+            {
+                var response = (HttpWebResponse)request.GetResponse();
+
+                //Read the Robots.txt Content
+                StreamReader response_result = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII);
+                String robotsContent = "";
+                String line;
+                while ((line = response_result.ReadLine()) != null)
+                {
+                    if (line != "")
+                    {
+                        robotsContent += Environment.NewLine + line;
+                    }
+                }
+
+                robots = Robots.Load(robotsContent);
+
+                if (firstTry && (!mainUrl.StartsWith("www.")))
+                {
+                    if (!robots.IsAnyPathDisallowed || robotsContent=="")
+                    {
+                        return getRobots("www." + mainUrl,false);
+                    }
+                }
+            }
+            catch (WebException)
+            {
+                Controller.Log.notifyError(@"WebException when trying to get content from the url: " + robotsUrl, System.Diagnostics.EventLogEntryType.Information, this.GetType().Name);
+                if (firstTry && (!mainUrl.StartsWith("www.")))
+                {
+                   return getRobots("www." + mainUrl,false);                    
+                }
+            }
+            catch (IOException)
+            {
+                Controller.Log.notifyError(@"IOException when trying to read the url: " + robotsUrl, System.Diagnostics.EventLogEntryType.Information, this.GetType().Name);
+            }
+            return robots;
+        }
+
+        private string redirect(string _robotsUrl)
+        {
+            string robotsUrl = _robotsUrl;
+            string newRobotsUrl = "";
+
+            var currentHeaderResponse = "redirect";
+
+            // Follows Location headers only while they point to another robots.txt; it stops when
+            // the header is empty or the URL stops changing, which prevents endless loops.
+            while (!string.IsNullOrWhiteSpace(currentHeaderResponse) && (newRobotsUrl != robotsUrl))
+            {
+                newRobotsUrl = robotsUrl;
+
+                try
+                {
+                    var request = WebRequest.CreateHttp(robotsUrl);
+                    request.AllowAutoRedirect = false;
+
+                    using (var robots_response = (HttpWebResponse)request.GetResponse())
+                    {
+                        currentHeaderResponse = robots_response.GetResponseHeader("Location");
+                        // Lower-casing also changes the case of the redirected path.
+                        currentHeaderResponse = currentHeaderResponse.Trim().ToLower();
+
+                        if (currentHeaderResponse.EndsWith("robots.txt"))
+                        {
+                            if (Uri.IsWellFormedUriString(currentHeaderResponse, System.UriKind.Absolute))
+                            {
+                                robotsUrl = currentHeaderResponse;
+                            }
+                            else
+                            {
+                                Uri uri = new Uri(robotsUrl);
+                                // Builds an absolute URL from a relative Location such as
+                                // "/robots.txt" using the current authority.
+                                currentHeaderResponse = uri.Authority + currentHeaderResponse;
+                                if (!currentHeaderResponse.StartsWith("http://"))
+                                {
+                                    currentHeaderResponse = "http://" + currentHeaderResponse;
+                                }
+                                if (Uri.IsWellFormedUriString(currentHeaderResponse, System.UriKind.Absolute))
+                                {
+                                    robotsUrl = currentHeaderResponse;
+                                }
+                            }
+                        }
+                    }
+                }
+                catch (UriFormatException)
+                {
+                    Controller.Log.notifyError(@"UriFormatException with the url: " + robotsUrl, System.Diagnostics.EventLogEntryType.Information, this.GetType().Name);
+                }
+                catch (WebException)
+                {
+                    Controller.Log.notifyError(@"WebException when trying to get redirect from: " + robotsUrl, System.Diagnostics.EventLogEntryType.Information, this.GetType().Name);
+                }
+
+            }
+            return robotsUrl;
+        }
+    }
+}
