@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Net.Sockets;
-using QuickGraph;
+using QuikGraph;
 using System.Runtime.Serialization;
 
 namespace TrackBack.Analyzer

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 
-using QuickGraph;
+using QuikGraph;
 using TrackBack.Analyzer;
 
 namespace TrackBack.View

@@ -1,5 +1,5 @@
 using GraphSharp.Controls;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
