@@ -11,6 +11,12 @@ namespace SHDocVw
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface DWebBrowserEvents2
     {
+        [DispId(104)]
+        void DownloadComplete();
+
+        [DispId(106)]
+        void DownloadBegin();
+
         [DispId(271)]
         void NavigateError([In, MarshalAs(UnmanagedType.IDispatch)] object pDisp, [In] ref object URL,
             [In] ref object Frame, [In] ref object StatusCode, [In, Out] ref bool Cancel);

@@ -5,7 +5,7 @@ using SHDocVw;
 namespace TrackBack.Crawler.ExtendedWebbrowser
 {
     /// <summary>
-    /// A WebBrowser that also reports Internet Explorer's navigation errors, new windows and
+    /// A WebBrowser that also reports Internet Explorer's navigation errors, downloads, new windows and
     /// message boxes, which the WinForms control does not pass on.
     /// </summary>
     public class ExtWebBrowser : System.Windows.Forms.WebBrowser
@@ -16,6 +16,8 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
         public event EventHandler<WebBrowserNavigateErrorEventArgs> NavigateError;
         public event EventHandler<BrowserExtendedNavigatingEventArgs> StartNewWindow;
         public event EventHandler<ShowMessageEventArgs> ShowMessage;
+        public event EventHandler DownloadBegin;
+        public event EventHandler DownloadComplete;
 
         /// <summary>
         /// Connects the sink to Internet Explorer's DWebBrowserEvents2 beside the control's own one.
@@ -40,6 +42,16 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
         protected override WebBrowserSiteBase CreateWebBrowserSiteBase()
         {
             return new ExtWebBrowserSite(this);
+        }
+
+        internal void OnDownloadBegin()
+        {
+            if (DownloadBegin != null) DownloadBegin(this, EventArgs.Empty);
+        }
+
+        internal void OnDownloadComplete()
+        {
+            if (DownloadComplete != null) DownloadComplete(this, EventArgs.Empty);
         }
 
         internal void OnNavigateError(WebBrowserNavigateErrorEventArgs e)

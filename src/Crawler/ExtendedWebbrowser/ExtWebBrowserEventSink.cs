@@ -17,6 +17,16 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
             this.browser = browser;
         }
 
+        public void DownloadBegin()
+        {
+            browser.OnDownloadBegin();
+        }
+
+        public void DownloadComplete()
+        {
+            browser.OnDownloadComplete();
+        }
+
         public void NavigateError(object pDisp, ref object URL, ref object Frame, ref object StatusCode, ref bool Cancel)
         {
             WebBrowserNavigateErrorEventArgs e = new WebBrowserNavigateErrorEventArgs(
