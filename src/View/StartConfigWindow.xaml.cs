@@ -81,7 +81,7 @@ namespace TrackBack.View
 
             // Default number of sites shown in TextBoxUrlAmount until the user changes it.
             urlAmount = 50;
-            PropertyChanged(this, new PropertyChangedEventArgs("urlAmount"));
+            OnPropertyChanged("urlAmount");
 
             checkBoxBlacklists = new ObservableCollection<BoolBlacklist>();
             blacklists = new List<EnumBlacklist>();

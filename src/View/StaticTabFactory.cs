@@ -59,7 +59,7 @@ namespace TrackBack.View
         {
             var welcomeTab = new WelcomeTab();
 
-            setCloseTab(welcomeTab, new TextBlock() { Text = Resource.Dictionary.WelcomeTxtHeader}, welcomeTab.welcomeText);
+            setCloseTab(welcomeTab, new TextBlock() { Text = Localization.Resource.Dictionary.WelcomeTxtHeader}, welcomeTab.welcomeText);
 
             return welcomeTab;
         }
