@@ -16,9 +16,10 @@ namespace TrackBack.Controller
     public class Controller : IController
     {
         /// <summary>
-        /// mainWindow
+        /// mainWindow, held by the interface it is registered through, so that this class loads
+        /// where WPF is absent (the tests under Mono).
         /// </summary>
-        private MainWindow mainWindow;
+        private IModelFinishedUpdater mainWindow;
         /// <summary>
         /// analyser
         /// </summary>
@@ -177,7 +178,6 @@ namespace TrackBack.Controller
         public void exit()
         {
             stop();
-            // This record goes through Log, whose methods are empty here.
             Log.notifyError("TrackBack shutdown", System.Diagnostics.EventLogEntryType.Information);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace TrackBack.Controller
 {
@@ -9,8 +10,8 @@ namespace TrackBack.Controller
     /// </summary>
     public static class Log
     {
-        /// the name of currently executing file
-        static string ASSEMBLY_NAME = Assembly.GetEntryAssembly().GetName().Name;
+        /// the name of currently executing file (the program's own assembly where there is no entry assembly, as in a test host)
+        static string ASSEMBLY_NAME = (Assembly.GetEntryAssembly() ?? typeof(Log).Assembly).GetName().Name;
 
         /// The log name
         static string logName = ASSEMBLY_NAME + "Log";
@@ -31,6 +32,8 @@ namespace TrackBack.Controller
         /// <param name="type">The type of the log entry which will be made</param>
         public static void notifyError(String msg, EventLogEntryType type)
         {
+            writeError(msg, type);
+            onLogChanged();
         }
 
         /// <summary>
@@ -43,28 +46,38 @@ namespace TrackBack.Controller
         /// </param>
         public static void notifyError(String msg, EventLogEntryType type, String className)
         {
+            writeError(className + ": " + msg, type);
+            onLogChanged();
         }
 
         /// <summary>
         /// Gives the currently existing log containing all error notifications.
         /// </summary>
         /// <returns>
-        /// The current system log controlling all error notifications.
+        /// The current system log controlling all error notifications, null before initialize.
         /// </returns>
         public static EventLogEntryCollection getLog()
         {
             // Callers must handle a null log collection.
-            return null;
+            return log == null ? null : log.Entries;
         }
 
         /// <summary>
         /// Clears System Log.
         /// </summary>
-        /// <returns>Bool for no real rason.</returns>
+        /// <returns>True when the log was cleared, false when that failed.</returns>
         public static bool clearLog()
         {
-            // Always reports success.
-            return true;
+            try
+            {
+                log.Clear();
+                return true;
+            }
+            catch (Exception)
+            {
+                MessageBox.Show(Localization.Resource.Dictionary.LogClearError);
+                return false;
+            }
         }
 
         /// <summary>
@@ -72,7 +85,18 @@ namespace TrackBack.Controller
         /// </summary>
         public static void initialize()
         {
-
+            try
+            {
+                if (!EventLog.SourceExists(ASSEMBLY_NAME))
+                {
+                    EventLog.CreateEventSource(ASSEMBLY_NAME, logName);
+                }
+                log = new EventLog(logName, ".", ASSEMBLY_NAME);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show(Localization.Resource.Dictionary.LogInitError);
+            }
         }
 
         /// <summary>
@@ -86,6 +110,11 @@ namespace TrackBack.Controller
         /// </param>
         private static void writeError(string completeMsg, EventLogEntryType type)
         {
+            // Before initialize, or when it failed, there is no log to write to.
+            if (log != null)
+            {
+                log.WriteEntry(completeMsg, type);
+            }
         }
 
         /// <summary>
@@ -93,6 +122,11 @@ namespace TrackBack.Controller
         /// </summary>
         private static void onLogChanged()
         {
+            LogChangedEventHandler handler = logChanged;
+            if (handler != null)
+            {
+                handler();
+            }
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using TrackBack.Controller;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -57,6 +58,38 @@ namespace TrackBack.View
 
         public void newLogEntry()
         {
+            EventLogEntryCollection entries = Log.getLog();
+            if (entries != null)
+            {
+                foreach (EventLogEntry entry in entries)
+                {
+                    addEntry(entry);
+                }
+            }
+            // The log changes on any thread: the newest entry is added on the window's thread.
+            Log.logChanged += delegate
+            {
+                EventLogEntryCollection log = Log.getLog();
+                if (log != null && log.Count > 0)
+                {
+                    EventLogEntry entry = log[log.Count - 1];
+                    DispatcherObject.BeginInvoke(new Action(() => addEntry(entry)));
+                }
+            };
+        }
+
+        /// <summary>
+        /// Adds a log entry as deleteLog_Click's entries show it, preceded by its date when the day changes.
+        /// </summary>
+        private void addEntry(EventLogEntry entry)
+        {
+            string date = entry.TimeGenerated.ToShortDateString();
+            if (date != currentDate)
+            {
+                currentDate = date;
+                newEntryViaThread(newLineSeparator + "\r\n" + newLineSeparator + "\r\n" + date);
+            }
+            newEntryViaThread(entry.TimeGenerated.ToLongTimeString() + " " + entry.Message + "\r\n" + newLineSeparator);
         }
 
         private void newEntryViaThread(string logString)
