@@ -12,6 +12,7 @@ namespace TrackBack.Test
     public class Test
     {
         [TestMethod]
+        [TestCategory("Windows")]
         public void TestMethod1()
         {
             MainWindow view = new MainWindow();
@@ -24,6 +25,7 @@ namespace TrackBack.Test
         }
 
         [TestMethod]
+        [TestCategory("Windows")]
         public void filterTest()
         {
             FilterLegalUrl filter1 = new FilterLegalUrl();
@@ -45,6 +47,7 @@ namespace TrackBack.Test
         }
 
         [TestMethod]
+        [TestCategory("Windows")]
         public void alexaTest()
         {
             FromAlexaPageList alexa;
@@ -93,6 +96,7 @@ namespace TrackBack.Test
         }
 
         [TestMethod]
+        [TestCategory("Windows")]
         public void robotsTest()
         {
             FilterLegalUrl filterLegalUrl = new FilterLegalUrl();
@@ -177,9 +181,9 @@ namespace TrackBack.Test
             }
 
             Predicate<Page> myPredicate = (Page page) => page.url.Equals("http://www.golem.de");
-            // Unlike the other addresses, golem was added at depth 2 by the list's constructor, so
+            // Unlike the other addresses, golem was added at depth 0 by the list's constructor, so
             // it is looked up in that bucket.
-            Page golem = pageList.getPages(2).Find(myPredicate);
+            Page golem = pageList.getPages(0).Find(myPredicate);
             Assert.IsNotNull(golem);
             pageList.removePage(golem);
             Assert.AreEqual(2, pageList.getPageCount());
@@ -454,6 +458,7 @@ namespace TrackBack.Test
         }
 
         [TestMethod()]
+        [TestCategory("Windows")]
         public void analyzeTest()
         {
             Analyzer.QuickGraph graph = new Analyzer.QuickGraph();
