@@ -139,7 +139,7 @@ namespace TrackBack.Crawler
             }
             catch (OutOfMemoryException)
             {
-                MessageBox.Show(Resource.Dictionary.OutOfMemoryException, "OutOfMemoryException", MessageBoxButton.OK,
+                MessageBox.Show(Localization.Resource.Dictionary.OutOfMemoryException, "OutOfMemoryException", MessageBoxButton.OK,
                MessageBoxImage.Warning);
                 stop();
             }

@@ -1,37 +1,200 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Text.RegularExpressions;
 using System.Diagnostics;
+using TrackBack.Controller;
+using TrackBack.Buffer;
 
 namespace TrackBack.Crawler
 {
-    class FilterLegalUrl : AbstractFilterDecorator
+    public class FilterLegalUrl : IFilter
     {
+        /// <summary>
+        /// The regex must match the whole URL, not just a part of it; it has a 1 s timeout.
+        /// </summary>
+        private const String LEGAL_URL_REGEX = @"((http|https):\/\/[\w\-_]+(\.[\w\-_]+)+([\w\-\.,@?^=%&amp;:/~\+]*[\w\-\@?^=%&amp;/~\+#])?)";
+        /// <summary>
+        /// This is a relative path, so it is resolved against the working directory.
+        /// </summary>
+        private const String FILE_TYPE_PATH = @"..\..\Blacklist\FileTypeWhitelist.txt";
+        
+        private Regex regex;
+        List<String> legalExtentions = new List<String>();
+        
         public FilterLegalUrl()
-            : base()
         {
+            regex = new Regex(LEGAL_URL_REGEX,RegexOptions.None,new TimeSpan(0,0,0,1));
+            parseExtFilesList(FILE_TYPE_PATH);
         }
 
-        /// <summary>
-        /// Keeps only strings that parse as absolute URIs, replaced by their normalized form;
-        /// relative links are dropped.
-        /// </summary>
-        public override List<string> filter(List<string> listToFilter)
+        public Page filter(Page page)
         {
-            List<string> allLegalUrls = new List<string>();
-
-            foreach (string url in listToFilter)
+            page.tpcUrls = filter(page.tpcUrls);
+            page.imgSources = filter(page.imgSources);
+            return page;
+        }
+        
+        /// <summary>
+        /// Keeps only absolute http and https URLs, with their anchors cut, that match the whole
+        /// regex and are no files; relative links are dropped.
+        /// </summary>
+        public List<String> filter(List<String> listToFilter)
+        {
+            if (listToFilter == null)
             {
-                Uri legalUrl;
-                if (Uri.TryCreate(url, UriKind.Absolute, out legalUrl))
+                throw new ArgumentNullException("given list of urls is null");
+            }
+
+            List<String> legalUrls = new List<String>();            
+            string tempUrl = null;
+
+            foreach (String url in listToFilter)
+            {            
+                tempUrl = url;
+                tempUrl = cutAnchor(tempUrl);
+
+                // This checks the original url for emptiness, not the one with the anchor removed;
+                // "#x" becomes "" and is then rejected by the scheme check.
+                if (tempUrl == null || url.Length == 0)
                 {
-                    allLegalUrls.Add(legalUrl.ToString());
+                    continue;
+                }
+
+                if (isCorrectUrl(tempUrl))
+                {
+                    Uri uri ;
+                    if(Uri.TryCreate(tempUrl,UriKind.Absolute,out uri) && uri.Authority != "")
+                    {
+                        legalUrls.Add(tempUrl);
+                    }
+                    else
+                    {
+                        Debug.WriteLine(url.ToString() + " ist keine gültige Url");
+                    }
+                }
+            }
+            return legalUrls;
+        }
+
+        /**
+         * protocol://[user:password@]hostname[:port]][/]
+         * must end with extension (e.g cz,ca,it,de,dk ...)
+         * 
+         * @return True iff url is legal, otherwise false
+         */
+        private bool isCorrectUrl(String url) 
+        {
+            // ftp passes this check, but the regex only accepts http and https, so ftp URLs are
+            // still rejected.
+            if (!url.StartsWith("http://") && !url.StartsWith("https://") && !url.StartsWith("ftp://"))
+            {
+                return false;
+            }
+            try
+            {
+                if (regex.Match(url).Value == url)
+                {
+                    if (!isFile(url))
+                    {
+                        return true;
+                    }
+                }
+            }
+            catch (RegexMatchTimeoutException)
+            {
+                Log.notifyError("Regex Timeout, The url took to long to be checked: " + url, EventLogEntryType.Information, this.GetType().Name);
+            }
+            return false;
+        }
+
+
+        private bool isFile(string url)
+        {
+            bool isFile = true;
+
+            if ((url.LastIndexOf("/") > 7) && url.LastIndexOf("/") != (url.Length - 1)) //Is there a better way to find out if it is a file?
+            {
+                int urlLength = url.Length;
+                // Looks only at the last 6 characters, e.g. ".html" in "a/b/page.html"; this
+                // throws if the URL is shorter than 6 characters.
+                string endOfUrl = url.Substring(urlLength - 6); //should find out if there is a point before the ending of the url
+
+                if (endOfUrl.Contains("."))
+                {
+                    foreach (string fileExtension in legalExtentions)
+                    {
+                        // Whitelisted extensions are matched as substrings, so a listed "htm" also
+                        // matches ".html".
+                        if (endOfUrl.Contains(fileExtension))
+                        {
+                            isFile = false;
+                            break;
+                        }
+                    }
                 }
                 else
                 {
-                    Debug.WriteLine(url.ToString() + " ist keine gültige Url");
+                    return false;
                 }
             }
-            return allLegalUrls;
+            else
+            {
+                return false;
+            }
+
+            return isFile;
+        }
+       
+        /**
+         * cut anchors from url
+         */
+        private String cutAnchor(String url)
+        {
+            if (url.Contains("#"))
+            {
+                url = url.Substring(0, url.IndexOf("#"));
+            }
+            return url;
+        }
+
+        private string addScheme(string url)
+        {          
+            if (!url.StartsWith("http://") && !url.StartsWith("https://") && !url.StartsWith("ftp://"))
+            {
+                url = "http://" + url;
+            }
+            return url;
+        }
+
+        /*
+         * reads the file type whitelist and adds its entries to legalExtentions
+         */
+        private void parseExtFilesList(String filePath)
+        {           
+            if (!File.Exists(filePath))
+            {
+                Log.notifyError("File does not exist: "+filePath,EventLogEntryType.Error,this.GetType().Name);
+                throw new NotSupportedException("txt.-File for filetypewhitelist does not exist");
+            }
+            FileStream fileStream = new FileStream(filePath, FileMode.Open);
+            StreamReader reader = new StreamReader(fileStream);
+            while (reader.Peek() != -1)
+            {
+                String line = reader.ReadLine();
+
+                // Trim returns a new string and its result is discarded here, so lines are stored
+                // untrimmed.
+                line.Trim(new char[] { ' ', '\n' });
+                String[] filetypes = line.Split(new char[] { '\n' });
+                foreach (String filetype in filetypes)
+                {
+                    filetype.Trim(new char[] { ' ', '\n' });
+                    legalExtentions.Add(filetype);
+                }
+            }
+            reader.Close();
         }
     }
 }

@@ -23,17 +23,17 @@ namespace TrackBack.Crawler
         /// The page number is appended after the trailing ';' and urlEnd follows it. For example,
         /// page 2 of a category becomes "...category;2/Top/" plus the category name.
         /// </summary>
-        public FromAlexaPageList(int max, IFilter filter) : this("http://www.alexa.com/topsites/global;",    "",      max, filter) { }
+        public FromAlexaPageList(int max, IFilter filter) : this(Properties.Settings.Default.TopSitesUrl + "global;",    "",      max, filter) { }
 
 
         public FromAlexaPageList(int max, IFilter filter, EnumAlexaCategory categoryEnum) : this(
-            "http://www.alexa.com/topsites/category;",  "/Top/" + categoryEnum, max, filter) { }
+            Properties.Settings.Default.TopSitesUrl + "category;",  "/Top/" + categoryEnum, max, filter) { }
 
 
         /// <summary>
         /// Only the part of the country name before the first underscore goes into the address.
         /// </summary>
-        public FromAlexaPageList(int max, IFilter filter, EnumAlexaCountry countryEnum) : this("http://www.alexa.com/topsites/countries;", "/" + countryEnum.ToString().Split('_').First(), max, filter) { }
+        public FromAlexaPageList(int max, IFilter filter, EnumAlexaCountry countryEnum) : this(Properties.Settings.Default.TopSitesUrl + "countries;", "/" + countryEnum.ToString().Split('_').First(), max, filter) { }
 
 
         public FromAlexaPageList(string urlStart, string urlEnd, int max, IFilter filter) : base(filter)

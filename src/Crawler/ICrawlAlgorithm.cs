@@ -4,6 +4,20 @@ using TrackBack.Buffer;
 
 namespace TrackBack.Crawler
 {
+    /// <summary>
+    /// Chooses the next page to crawl from a page list and takes the links found on it.
+    /// </summary>
+    public interface ICrawlAlgorithm
+    {
+        /// <summary>
+        /// Takes the next page out of the page list; throws EmptyCollectionException when none
+        /// is left.
+        /// </summary>
+        Page next();
+
+        void addNewLinks(List<string> urls);
+    }
+
     public abstract class AbstractCrawlAlgorithm : ICrawlAlgorithm
     {
         public abstract Page next();

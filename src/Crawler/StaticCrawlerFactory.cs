@@ -68,7 +68,7 @@ namespace TrackBack.Crawler
                     return new FromUrlsPageList(urls,filter);
                 case EnumStartFrom.Alexa:
                     // A country choice takes priority over a category; the two cannot be combined.
-                    if (alexaCountryEnum != EnumAlexaCountry.All)
+                    if (alexaCountryEnum != EnumAlexaCountry.Global)
                     {
                         return new FromAlexaPageList(urlAmount, filter, alexaCountryEnum);
                     }

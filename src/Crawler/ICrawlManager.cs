@@ -1,0 +1,12 @@
+namespace TrackBack.Crawler
+{
+    /// <summary>
+    /// Runs the crawl: takes pages from the crawl algorithm, loads them and hands them on.
+    /// </summary>
+    public interface ICrawlManager
+    {
+        void crawl();
+
+        void stop();
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TrackBack.Crawler;
+
+namespace TrackBack.Test
+{
+    /// <summary>
+    /// The crawler's jobs as StaticCrawlerFactory joins them: the filter chain, the start page list
+    /// and the crawl algorithms.
+    /// </summary>
+    [TestClass]
+    public class CrawlerTest
+    {
+        private static List<string> filter(EnumFilter kind, string regex, List<EnumBlacklist> blacklists, params string[] urls)
+        {
+            return StaticCrawlerFactory.createFilter(new List<EnumFilter> { kind }, regex, blacklists).filter(new List<string>(urls));
+        }
+
+        [TestMethod]
+        public void regexFilterKeepsFullMatchesOnly()
+        {
+            CollectionAssert.AreEqual(new List<string> { "http://www.golem.de" },
+                filter(EnumFilter.FilterRegex, @"http://(\w+\.)+\w+", null, "http://www.golem.de", "http://www.golem.de/news"));
+        }
+
+        [TestMethod]
+        public void blacklistFilterDropsTheChosenListsDomains()
+        {
+            List<EnumBlacklist> lists = new List<EnumBlacklist> { EnumBlacklist.ADS, EnumBlacklist.ALCOHOL };
+            CollectionAssert.AreEqual(new List<string> { "http://www.golem.de/", "http://www.artnudes.com/" },
+                filter(EnumFilter.FilterBlacklist, null, lists, "http://ad.doubleclick.net/", "http://www.golem.de/",
+                    "http://www.heineken.com/", "http://www.artnudes.com/"));
+        }
+
+        [TestMethod]
+        public void mainDomainFilterPassesEachHostOnce()
+        {
+            CollectionAssert.AreEqual(new List<string> { "http://www.golem.de", "http://www.heise.de" },
+                filter(EnumFilter.FilterMainDomain, null, null, "http://www.golem.de/news", "http://www.golem.de/ticker", "https://www.heise.de/newsticker"));
+        }
+
+        [TestMethod]
+        public void robotsTxtFilterFollowsTheHostsRobotsTxt()
+        {
+            // Two ports are two hosts to the filter: the first serves a robots.txt, the second none.
+            int withRobots = freePort(), withoutRobots = freePort();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + withRobots + "/");
+            listener.Prefixes.Add("http://127.0.0.1:" + withoutRobots + "/");
+            listener.Start();
+            Thread server = new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    try
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        bool served = context.Request.Url.Port == withRobots && context.Request.Url.AbsolutePath == "/robots.txt";
+                        byte[] body = Encoding.ASCII.GetBytes(served ? "User-agent: *\nDisallow: /private\nAllow: /private/open\n" : "");
+                        context.Response.StatusCode = served ? 200 : 404;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            });
+            server.IsBackground = true;
+            server.Start();
+            try
+            {
+                string first = "http://127.0.0.1:" + withRobots, second = "http://127.0.0.1:" + withoutRobots;
+                CollectionAssert.AreEquivalent(new List<string> { first + "/public", first + "/private/open/b", second + "/private/a" },
+                    filter(EnumFilter.FilterRobotsTxt, null, null, first + "/private/a", first + "/public", first + "/private/open/b", second + "/private/a"));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [TestMethod]
+        public void urlsPageListSeedsTheLegalUnseenUrlsAtDepthZero()
+        {
+            IPageList pageList = StaticCrawlerFactory.createPageList(EnumStartFrom.Urls, EnumAlexaCountry.Global, EnumAlexaCategory.All,
+                StaticCrawlerFactory.createFilter(null, null, null),
+                new List<string> { "http://www.golem.de", "javascript:void(0)", "http://www.golem.de", "http://www.heise.de/#top" }, 0);
+            Assert.AreEqual(2, pageList.getPages(0).Count);
+            Assert.AreEqual("http://www.heise.de/", pageList.getPages(0)[1].url);
+        }
+
+        [TestMethod]
+        public void crawlAlgorithmsAreBuiltWithTheirDepthLimit()
+        {
+            foreach (EnumCrawlAlgorithm value in Enum.GetValues(typeof(EnumCrawlAlgorithm)))
+            {
+                IPageList pageList = StaticCrawlerFactory.createPageList(EnumStartFrom.Urls, EnumAlexaCountry.Global, EnumAlexaCategory.All,
+                    StaticCrawlerFactory.createFilter(null, null, null), new List<string> { "http://www.golem.de" }, 0);
+                ICrawlAlgorithm algorithm = StaticCrawlerFactory.createCrawlAlgorithm(value, pageList, 0);
+                Assert.AreEqual("Algorithm" + value, algorithm.GetType().Name);
+                Assert.AreEqual("http://www.golem.de", algorithm.next().url);
+                // With a depth limit of 0 new links are dropped, except by the random walk, which has no limit.
+                algorithm.addNewLinks(new List<string> { "http://www.heise.de" });
+                Assert.AreEqual(value == EnumCrawlAlgorithm.RandomWalk ? 1 : 0, pageList.getPageCount(), value.ToString());
+            }
+        }
+
+        private static int freePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+    }
+}
