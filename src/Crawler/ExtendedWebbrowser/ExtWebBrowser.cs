@@ -20,6 +20,17 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
         public event EventHandler DownloadComplete;
 
         /// <summary>
+        /// Hides WebBrowserBase.Enabled, whose setter throws. Control's own Enabled enables or disables
+        /// the control's window, so false keeps the user's mouse and keyboard input away from the page
+        /// while Navigate calls still load pages.
+        /// </summary>
+        public new bool Enabled
+        {
+            get { return ((Control)this).Enabled; }
+            set { ((Control)this).Enabled = value; }
+        }
+
+        /// <summary>
         /// Connects the sink to Internet Explorer's DWebBrowserEvents2 beside the control's own one.
         /// </summary>
         protected override void CreateSink()
