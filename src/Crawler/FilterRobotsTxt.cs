@@ -79,17 +79,18 @@ namespace TrackBack.Crawler
 
             try
             {
-                var response = (HttpWebResponse)request.GetResponse();
-
-                //Read the Robots.txt Content
-                StreamReader response_result = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII);
                 String robotsContent = "";
-                String line;
-                while ((line = response_result.ReadLine()) != null)
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (StreamReader response_result = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII))
                 {
-                    if (line != "")
+                    //Read the Robots.txt Content
+                    String line;
+                    while ((line = response_result.ReadLine()) != null)
                     {
-                        robotsContent += Environment.NewLine + line;
+                        if (line != "")
+                        {
+                            robotsContent += Environment.NewLine + line;
+                        }
                     }
                 }
 
