@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using TrackBack.Crawler;
+using TrackBack.Crawler.ExtendedWebbrowser;
 
 namespace TrackBack.Test
 {
@@ -44,7 +45,30 @@ namespace TrackBack.Test
                 filter(EnumFilter.FilterMainDomain, null, null, "http://www.golem.de/news", "http://www.golem.de/ticker", "https://www.heise.de/newsticker"));
         }
 
+        [STATestMethod]
+        [TestCategory("Windows")]
+        public void htmlGetterKeepsUserInputAwayFromTheBrowser()
+        {
+            // CrawlManager makes an HtmlGetter over the window's browser for every crawl.
+            ExtWebBrowser browser = new ExtWebBrowser();
+            new HtmlGetter(browser);
+            Assert.IsFalse(browser.Enabled);
+        }
+
         [TestMethod]
+        public void legalUrlFilterKeepsImageSourcesAndDropsOtherFiles()
+        {
+            // CrawlManager runs each page's image sources through this filter before they reach the analysis.
+            List<string> images = new List<string>();
+            foreach (string type in new[] { "gif", "jpg", "jpeg", "png", "bmp", "ico", "svg", "webp" })
+            {
+                images.Add("http://www.golem.de/img/a." + type);
+            }
+            CollectionAssert.AreEqual(images, new FilterLegalUrl().filter(new List<string>(images) { "http://www.golem.de/a.pdf", "http://www.golem.de/b.zip" }));
+        }
+
+        [TestMethod]
+        [Timeout(10000)]
         public void robotsTxtFilterFollowsTheHostsRobotsTxt()
         {
             // Two ports are two hosts to the filter: the first serves a robots.txt, the second none.
@@ -63,6 +87,9 @@ namespace TrackBack.Test
                         bool served = context.Request.Url.Port == withRobots && context.Request.Url.AbsolutePath == "/robots.txt";
                         byte[] body = Encoding.ASCII.GetBytes(served ? "User-agent: *\nDisallow: /private\nAllow: /private/open\n" : "");
                         context.Response.StatusCode = served ? 200 : 404;
+                        // With a length, not chunked, as a web server sends a file: a connection that is
+                        // read to its end but never closed then stays taken.
+                        context.Response.ContentLength64 = body.Length;
                         context.Response.OutputStream.Write(body, 0, body.Length);
                         context.Response.Close();
                     }
@@ -78,6 +105,13 @@ namespace TrackBack.Test
                 string first = "http://127.0.0.1:" + withRobots, second = "http://127.0.0.1:" + withoutRobots;
                 CollectionAssert.AreEquivalent(new List<string> { first + "/public", first + "/private/open/b", second + "/private/a" },
                     filter(EnumFilter.FilterRobotsTxt, null, null, first + "/private/a", first + "/public", first + "/private/open/b", second + "/private/a"));
+                // Each filter fetches robots.txt anew, and .NET keeps two connections per host: a
+                // response left open would make the third fetch wait, fail and then allow every path.
+                for (int i = 0; i < 3; i++)
+                {
+                    CollectionAssert.AreEquivalent(new List<string> { first + "/public" },
+                        filter(EnumFilter.FilterRobotsTxt, null, null, first + "/private/a", first + "/public"));
+                }
             }
             finally
             {
