@@ -101,6 +101,8 @@ namespace TrackBack.View
             controller.stop();
             toolbarDisplay.startButton.IsEnabled = true;
             menuDisplay.enableCriticalItems();
+            // Stop aborts the analyzer, so modelFinished never comes: what was gathered opens from here.
+            toolbarDisplay.enableResultButtons(true);
         }
 
         /// <summary>
