@@ -39,6 +39,7 @@ namespace TrackBack.View
             // The database status line is shown only while the database is updated.
             infoDisplay.dbStatusTextBlock.Visibility = Visibility.Hidden;
             protocolWindow = new ProtocolWindow();
+            protocolWindow.updateUI();
             webBrowser = new ExtWebBrowser();
             webBrowserTab = StaticTabFactory.generateWebbrowserTab(webBrowser);
             tabControl.Items.Add(StaticTabFactory.generateWelcomeTab());
