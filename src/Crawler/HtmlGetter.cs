@@ -118,9 +118,9 @@ namespace TrackBack.Crawler
          */
         public void stop()
         {
+            flush();
             navigateError = true;
             navigateErrorString = "Abort by User";
-            flush();
         }
 
 
@@ -179,7 +179,7 @@ namespace TrackBack.Crawler
         {
             // Errors for sub-resources are ignored; only a failure of the page itself aborts the
             // crawl.
-            if(currentUrl == null || e.Url.Equals(currentUrl.AbsoluteUri))
+            if(currentUrl != null && e.Url.Equals(currentUrl.AbsoluteUri))
             {
                 navigateErrorString = "Navigate Error: " + e.Url + " Statuscode: " + e.StatusCode;
                 navigateError = true;
@@ -330,8 +330,7 @@ namespace TrackBack.Crawler
 
             scrolls = 0;
 
-            // Clearing the URL means a late NavigateError is matched against null and sets the
-            // error flag for the next page; the matching branch in the handler accepts null.
+            // Clearing the URL means a late NavigateError matches no page and is ignored.
             currentUrl = null;
         }
 
