@@ -184,14 +184,16 @@ namespace TrackBack.Crawler
             {
                 String line = reader.ReadLine();
 
-                // Trim returns a new string and its result is discarded here, so lines are stored
-                // untrimmed.
-                line.Trim(new char[] { ' ', '\n' });
+                line = line.Trim(new char[] { ' ', '\n' });
                 String[] filetypes = line.Split(new char[] { '\n' });
                 foreach (String filetype in filetypes)
                 {
-                    filetype.Trim(new char[] { ' ', '\n' });
-                    legalExtentions.Add(filetype);
+                    String extension = filetype.Trim(new char[] { ' ', '\n' });
+                    // A blank line would match every ending with a dot, so it is skipped.
+                    if (extension != "")
+                    {
+                        legalExtentions.Add(extension);
+                    }
                 }
             }
             reader.Close();
