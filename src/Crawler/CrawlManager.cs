@@ -105,8 +105,11 @@ namespace TrackBack.Crawler
                         catch (Exception)
                         {
                             // Any other failure replaces the getter with a fresh one on the same
-                            // browser before continuing.
-                            htmlGetter.stop();
+                            // browser before continuing; after stop the getter is already gone.
+                            if (htmlGetter != null)
+                            {
+                                htmlGetter.stop();
+                            }
                             htmlGetter = new HtmlGetter(webBrowser);
                             Log.notifyError("Due to an Problem with the url the content couldn't be loaded: " + currentPage.url, EventLogEntryType.Error);
                             getHtmlSuccessful = false;
@@ -154,7 +157,10 @@ namespace TrackBack.Crawler
         /// </summary>
         public void stop()
         {
-            htmlGetter.stop();
+            if (htmlGetter != null)
+            {
+                htmlGetter.stop();
+            }
             htmlGetter = null;
             ((BlockingCollectionBuffer)buffer).completeAdding();
 
