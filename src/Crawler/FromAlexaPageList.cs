@@ -82,6 +82,7 @@ namespace TrackBack.Crawler
                     browser = new System.Windows.Forms.WebBrowser();
 
                 }
+                browser.Dispose();
 
                 // Filtering happens before the pages are queued at depth 0.
                 urlsFromAlexa = filter.filter(urlsFromAlexa);
