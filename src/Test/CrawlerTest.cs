@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -47,12 +48,30 @@ namespace TrackBack.Test
 
         [STATestMethod]
         [TestCategory("Windows")]
+        [Timeout(10000)]
         public void htmlGetterKeepsUserInputAwayFromTheBrowser()
         {
             // CrawlManager makes an HtmlGetter over the window's browser for every crawl.
             ExtWebBrowser browser = new ExtWebBrowser();
-            new HtmlGetter(browser);
+            HtmlGetter getter = new HtmlGetter(browser);
             Assert.IsFalse(browser.Enabled);
+
+            // A stop while fillPage waits for a page that never answers ends the wait with the abort.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            new System.Windows.Forms.Form().Controls.Add(browser);
+            browser.CreateControl();
+            System.Windows.Forms.Timer stopTimer = new System.Windows.Forms.Timer { Interval = 200 };
+            stopTimer.Tick += (s, e) => { stopTimer.Stop(); getter.stop(); };
+            stopTimer.Start();
+            try
+            {
+                Assert.ThrowsException<ArgumentException>(() => getter.fillPage(new Buffer.Page("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/", 0, 1)));
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
 
         [TestMethod]
@@ -65,6 +84,24 @@ namespace TrackBack.Test
                 images.Add("http://www.golem.de/img/a." + type);
             }
             CollectionAssert.AreEqual(images, new FilterLegalUrl().filter(new List<string>(images) { "http://www.golem.de/a.pdf", "http://www.golem.de/b.zip" }));
+
+            // A whitelist as a user edits it, with a blank line and a padded entry, read from the same
+            // place relative to the working directory.
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), workingDirectory = Environment.CurrentDirectory;
+            Directory.CreateDirectory(Path.Combine(folder, "Blacklist"));
+            Directory.CreateDirectory(Path.Combine(folder, "bin", "Debug"));
+            File.WriteAllText(Path.Combine(folder, "Blacklist", "FileTypeWhitelist.txt"), "html\n\n zip \n");
+            try
+            {
+                Environment.CurrentDirectory = Path.Combine(folder, "bin", "Debug");
+                CollectionAssert.AreEqual(new List<string> { "http://www.golem.de/b.zip" },
+                    new FilterLegalUrl().filter(new List<string> { "http://www.golem.de/a.pdf", "http://www.golem.de/b.zip" }));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = workingDirectory;
+                Directory.Delete(folder, true);
+            }
         }
 
         [TestMethod]
