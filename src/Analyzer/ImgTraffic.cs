@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using TrackBack.Controller;
 
@@ -17,22 +18,22 @@ namespace TrackBack.Analyzer
         /// </returns>
         public long calcTraffic(string url)
         {
-            WebRequest req = WebRequest.Create(url);
-            // A HEAD request asks only for the headers, so the size is read from Content-Length
-            // without downloading the image.
-            req.Method = "HEAD";
             long contentLength = 0;
             try
             {
+                WebRequest req = WebRequest.Create(url);
+                // A HEAD request asks only for the headers, so the size is read from Content-Length
+                // without downloading the image.
+                req.Method = "HEAD";
                 using (WebResponse resp = req.GetResponse())
                 {
                     contentLength = resp.ContentLength;
                 }
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
-                // Network failures are logged and the size stays 0, so a failing URL counts as
-                // zero traffic rather than stopping the analysis.
+                // Network failures and addresses that cannot be asked for are logged and the size
+                // stays 0, so a failing URL counts as zero traffic rather than stopping the analysis.
                 Log.notifyError("Error during network access in order to determine img traffic of" + url + ": "+ ex.Message,
                     System.Diagnostics.EventLogEntryType.Warning,
                     this.GetType().Name);
