@@ -395,14 +395,14 @@ namespace TrackBack.Analyzer
                         int overallTraffic;
                         int searchDepth;
                         Dictionary<long, String> urls;
+                        List<EnumCategory> categories;
                         readNode(line, out mainDomain, out ip, out country, out location,
-                            out id, out overallFrequency, out overallTraffic, out searchDepth, out urls);
+                            out id, out overallFrequency, out overallTraffic, out searchDepth, out urls, out categories);
 
                         GraphNode node = new GraphNode(mainDomain, id, ip, location, country,
-                           searchDepth, overallFrequency, overallTraffic, null, urls);
+                           searchDepth, overallFrequency, overallTraffic, categories, urls);
 
-                        // Nodes get their category from the file, but the categories parsed in
-                        // readNode are dropped: null is passed instead.
+                        // Nodes get their categories from the file.
                         importedGraph.AddVertex(node);
                     }
                     else if (line.StartsWith("e"))
@@ -479,7 +479,7 @@ namespace TrackBack.Analyzer
 
         private static void readNode(string line, out string mainDomain, out string ip, out string country,
             out Point plocation, out long lid, out int ioverallFrequency, out int ioverallTraffic,
-            out int isearchDepth, out Dictionary<long, string> durls)
+            out int isearchDepth, out Dictionary<long, string> durls, out List<EnumCategory> categories)
         {
             if (line == null)
             {
@@ -517,10 +517,11 @@ namespace TrackBack.Analyzer
             {
                 plocation = new Point(0, 0);
             }
-            // This runs even after the fallback above, so a malformed location throws instead of
-            // defaulting.
-            plocation = new Point(Convert.ToDouble(locationPoints[0]),
-                Convert.ToDouble(locationPoints[1]));
+            else
+            {
+                plocation = new Point(Convert.ToDouble(locationPoints[0]),
+                    Convert.ToDouble(locationPoints[1]));
+            }
             lid = Convert.ToInt64(id);
             ioverallFrequency = Convert.ToInt32(ofq);
             ioverallTraffic = Convert.ToInt32(ot);
@@ -540,6 +541,7 @@ namespace TrackBack.Analyzer
 
                 }
             }
+            categories = cat;
             durls = new Dictionary<long, string>();
             if (urls1 != null)
             {
