@@ -86,6 +86,8 @@ namespace TrackBack.Test
                 Page start = new Page(url(1, "index.html"), 0, 1);
                 // A repeated image, an image of the page's own domain, one that gives 404 and one of a host that cannot be resolved.
                 start.imgSources.AddRange(new[] { url(2, "a.png"), url(2, "a.png"), url(1, "own.png"), url(3, "missing.png"), "http://nohost.invalid/x.png" });
+                // An image of the page's own host without a scheme, whose size cannot be asked for.
+                start.imgSources.Add("127.0.0.1:" + port + "/own.png");
                 start.tpcUrls.AddRange(new[] { url(4, "page.html"), url(1, "other.html") });
                 Page linked = new Page(url(4, "page.html"), 1, 2);
                 linked.imgSources.Add(url(2, "b.png"));
@@ -116,10 +118,12 @@ namespace TrackBack.Test
                 Assert.AreEqual("127.0.0.1=127.0.0.1:50/1/Reserved/1 127.0.0.2=127.0.0.2:450/3/Reserved/3 | 127.0.0.1>127.0.0.2:200/2",
                     describe(analyzer.getPartialDatastructure(domains, true)));
 
+                analyzer.data.getDataByIp("127.0.0.2").category = new List<EnumCategory> { EnumCategory.ADVERTISEMENT, EnumCategory.TRACKER };
                 analyzer.export(file);
                 Analyzer.Analyzer imported = StaticAnalyzerFactory.createAnalyzer(null, null);
                 imported.import(file);
                 Assert.AreEqual(describe(analyzer.data), describe(imported.data));
+                CollectionAssert.AreEqual(new[] { EnumCategory.ADVERTISEMENT, EnumCategory.TRACKER }, imported.data.getDataByIp("127.0.0.2").category);
                 CollectionAssert.AreEqual(analyzer.initialAnalyzedDomains, imported.initialAnalyzedDomains);
                 CollectionAssert.AreEqual(analyzer.analyzedDomains, imported.analyzedDomains);
             }
