@@ -7,6 +7,7 @@ using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using QuikGraph;
 using TrackBack.Analyzer;
+using TrackBack.Controller;
 using TrackBack.Localization;
 using TrackBack.Localization.Resource;
 using TrackBack.View;
@@ -76,6 +77,30 @@ namespace TrackBack.Test
             Assert.AreEqual("default", map.nodeList.Single(n => n.domain == "cdn.net").country);
             var pairs = map.edgeList.Select(e => map.nodeList[e.source].domain + ">" + map.nodeList[e.target].domain + " " + e.traffic);
             CollectionAssert.AreEquivalent(new[] { "example.de>ads.com 1KByte", "ads.com>cdn.net 10Byte" }, pairs.ToList());
+
+            // A timestamp that is no number forces a rebuild; with no Map folder the build writes
+            // nothing, logs that and returns.
+            File.WriteAllText(Path.Combine("..", "..", "..", "Map", "src", "timestamp.txt"), "none");
+            File.Delete(dataFile);
+            new JsonCreater().buildMap(graph);
+            Assert.IsTrue(File.Exists(dataFile));
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), workingDirectory = Directory.GetCurrentDirectory();
+            Directory.CreateDirectory(Path.Combine(folder, "bin", "Debug"));
+            int logged = 0;
+            Log.LogChangedEventHandler handler = () => logged++;
+            Log.logChanged += handler;
+            try
+            {
+                Directory.SetCurrentDirectory(Path.Combine(folder, "bin", "Debug"));
+                new JsonCreater().buildMap(graph);
+                Assert.AreEqual(1, logged);
+            }
+            finally
+            {
+                Log.logChanged -= handler;
+                Directory.SetCurrentDirectory(workingDirectory);
+                Directory.Delete(folder, true);
+            }
         }
 
         [TestMethod]

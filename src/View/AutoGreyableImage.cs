@@ -30,10 +30,11 @@ namespace TrackBack.View
             if (image != null)
             {
 
-                if (!isEnabled)
+                // Only a bitmap source can be greyed; any other source, or none yet, stays as it is.
+                if (!isEnabled && image.Source is BitmapSource)
                 {
                     // the image is disabled, so create a greyed version of it and assign to the Image.Source property
-                    BitmapImage colourImage = new BitmapImage(new Uri(image.Source.ToString()));
+                    BitmapSource colourImage = (BitmapSource)image.Source;
 
                     image.Source = new FormatConvertedBitmap(colourImage, System.Windows.Media.PixelFormats.Gray32Float, null, 0.0);
 
@@ -41,10 +42,13 @@ namespace TrackBack.View
                     // keep transparent areas transparent.
                     image.OpacityMask = new ImageBrush(colourImage);
                 }
-                else
+                else if (isEnabled)
                 {
-                    // re-enable the image
-                    image.Source = ((FormatConvertedBitmap)image.Source).Source;
+                    // re-enable the image; a source set while disabled is already in colour
+                    if (image.Source is FormatConvertedBitmap)
+                    {
+                        image.Source = ((FormatConvertedBitmap)image.Source).Source;
+                    }
                     // Drops the mask taken from the colour image once the original source is back.
                     image.OpacityMask = null;
                 }

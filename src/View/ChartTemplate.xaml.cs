@@ -89,8 +89,8 @@ namespace TrackBack.View
                         }
                     }
                 }
-                // With firstInstantiation true, only the axis titles are set and the max argument
-                // is ignored, so the axes keep their automatic maximum.
+                // With firstInstantiation true, the axis titles are set and the max argument is
+                // ignored: the axes go back to their automatic maximum.
                 setLabelAndMax(int.MaxValue, "kiloByte", true);
             }
 
@@ -117,6 +117,11 @@ namespace TrackBack.View
             // All four charts bind to DataContext through {Binding}, so replacing it switches
             // every series to the new collection at once.
             this.DataContext = chartData;
+            // A checked relative scale shows the new data in percent too.
+            if (relativeScale.IsChecked == true)
+            {
+                relativeScale_Checked(relativeScale, null);
+            }
         }
 
 
@@ -202,6 +207,9 @@ namespace TrackBack.View
                 LAxesMaxValue.Title = title;
                 AAxesMaxValue.Title = title;
                 BAxesMaxValue.Title = title;
+                LAxesMaxValue.Maximum = null;
+                AAxesMaxValue.Maximum = null;
+                BAxesMaxValue.Maximum = null;
             }
             else
             {

@@ -101,7 +101,7 @@ namespace TrackBack.View
         {
             String returnValue = "  ";
 
-            if (max < 0 || current <= max)
+            if (max <= 0 || current <= max)
             {
                 returnValue += current;
             }

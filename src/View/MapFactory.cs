@@ -97,7 +97,7 @@ namespace TrackBack.View
         /// <summary>
         /// Rewrites the map data only when timestamp.txt holds an id other than the one this
         /// instance last wrote, so a file unchanged since its last write is not regenerated. A
-        /// missing file gives -1, which always forces a rebuild.
+        /// missing or unreadable file gives -1, which always forces a rebuild.
         /// </summary>
         public void buildMap(BidirectionalGraph<GraphNode, GraphEdge> data)
         {
@@ -108,11 +108,17 @@ namespace TrackBack.View
                 System.IO.StreamReader file = new System.IO.StreamReader("..\\\\..\\\\..\\\\Map\\\\src\\\\timestamp.txt");
                 String timestamp = file.ReadLine();
                 file.Close();
-                // Convert.ToInt64 throws FormatException or OverflowException on bad file
-                // contents, and those are not caught here.
                 id = Convert.ToInt64(timestamp);
             }
-            catch (System.IO.FileNotFoundException)
+            catch (System.IO.IOException)
+            {
+                id = -1;
+            }
+            catch (FormatException)
+            {
+                id = -1;
+            }
+            catch (OverflowException)
             {
                 id = -1;
             }
@@ -194,13 +200,7 @@ namespace TrackBack.View
             myId = currentTime;
 			map.nodeList = nodeList;
 			map.edgeList = edgeList;
-            // write the timestamp in a file
             string currentTimeString = myId.ToString();
-            // The timestamp is written before data.json, so a failed JSON write still leaves the
-            // new id in place and stops the next call from retrying.
-            StreamWriter timeWriter = new StreamWriter("..\\\\..\\\\..\\\\Map\\\\src\\\\timestamp.txt");
-            timeWriter.WriteLine(currentTimeString);
-            timeWriter.Close();
 			try
 			{
                 // write the new data
@@ -208,17 +208,11 @@ namespace TrackBack.View
 				{
 					serializer.WriteObject(json, map);
 					json.Flush();
-					// GetBuffer returns the whole internal buffer, including unused bytes beyond
-					// the written length. The split below cuts the text after the first "]}]}",
-					// which is taken to close edgeList and the outer object.
-					string mapJSON = "var data = " + Encoding.Default.GetString(json.GetBuffer());
-					// If the text contains no "]}]}", the whole buffer is kept and "]}]}" is still
-					// appended.
-					string[] messageArray = mapJSON.Split(new string[] { "]}]}" }, StringSplitOptions.RemoveEmptyEntries);
-					messageArray[0] = messageArray[0] + "]}]}";
+					// Only the written bytes are taken, as the UTF-8 the serializer writes.
+					string mapJSON = "var data = " + Encoding.UTF8.GetString(json.GetBuffer(), 0, (int)json.Length);
 					using (StreamWriter writer = new StreamWriter("..\\\\..\\\\..\\\\Map\\\\src\\\\data.json"))
 					{
-						writer.Write(messageArray[0]);
+						writer.Write(mapJSON);
 						writer.Flush();
 						writer.Dispose();
 						writer.Close();
@@ -227,6 +221,11 @@ namespace TrackBack.View
 					json.Dispose();
 					json.Close();
 				}
+                // write the timestamp in a file, after data.json, so a failed write is tried again
+                using (StreamWriter timeWriter = new StreamWriter("..\\\\..\\\\..\\\\Map\\\\src\\\\timestamp.txt"))
+                {
+                    timeWriter.WriteLine(currentTimeString);
+                }
 			}
 			catch (IOException)
 			{

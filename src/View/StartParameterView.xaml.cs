@@ -225,9 +225,10 @@ namespace TrackBack.View
             ComboBox combo = (ComboBox)sender;
             switch (combo.SelectedIndex)
             {
-                // Nothing is restored for index 0, so once hidden by index 1, the max traffic
-                // field stays hidden until something else makes it visible again.
+                // Index 0 shows the max traffic field again, which index 1 hides.
                 case 0:
+                    MaxSearchTraffic.Visibility = Visibility.Visible;
+                    MaxSearchTrafficTxt.Visibility = Visibility.Visible;
                     break;
                 case 1:
                     MaxSearchTraffic.Visibility = Visibility.Hidden;

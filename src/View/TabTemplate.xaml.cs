@@ -472,15 +472,15 @@ namespace TrackBack.View
     }
 
     /// <summary>
-    /// A display row for the statistics table, holding text versions of a graph node plus the raw
-    /// traffic value used for sorting.
+    /// A display row for the statistics table, holding a graph node's values as shown plus the raw
+    /// traffic value used for sorting; the frequency stays a number, so it sorts by value.
     /// </summary>
     public class GraphNodeString
     {
         public string mainDomain { get; set; }
         public string ip { get; set; }
         public string country { get; set; }
-        public string overallFrequency { get; set; }
+        public int overallFrequency { get; set; }
         public string overallTraffic { get; set; }
         public long overallTrafficLong { get; set; }
 
@@ -493,7 +493,7 @@ namespace TrackBack.View
             else
                 this.ip = "";
             this.country = node.country;
-            this.overallFrequency = "" + node.overallFrequency;
+            this.overallFrequency = node.overallFrequency;
 
             this.overallTrafficLong = node.overallTraffic;
             // Uses decimal units with integer division, so the value is truncated. For example,
