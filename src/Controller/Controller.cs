@@ -64,9 +64,9 @@ namespace TrackBack.Controller
         private static int idCount = 0;
         private static readonly object syncLock = new object();
         /// <summary>
-        /// The ids are time-based: ticks since 1 January 2014 are multiplied by 10000, and a
+        /// The ids are time-based: milliseconds since 1 January 2014 are multiplied by 10000, and a
         /// counter from 0 to 9999 fills the low digits. Ids stay unique while fewer than 10000 are
-        /// made within the same tick.
+        /// made within the same millisecond.
         /// </summary>
         public static long nextID()
         {
@@ -74,9 +74,10 @@ namespace TrackBack.Controller
             {
                 DateTime firstDateOfYear = new DateTime(2014, 1, 1);
                 DateTime currentDateTime = System.DateTime.Now;
-                long diffTicks = currentDateTime.Ticks - firstDateOfYear.Ticks;
-                // For example, 5 ticks with a counter of 3 gives 50003.
-                long longRAndNr = (diffTicks * 10000 + idCount);
+                // Milliseconds, not ticks: ticks times 10000 would overflow a long after three years.
+                long diffMilliseconds = (currentDateTime.Ticks - firstDateOfYear.Ticks) / TimeSpan.TicksPerMillisecond;
+                // For example, 5 milliseconds with a counter of 3 gives 50003.
+                long longRAndNr = (diffMilliseconds * 10000 + idCount);
                 idCount = (idCount + 1) % 10000;
                 return longRAndNr;
             }
@@ -122,6 +123,8 @@ namespace TrackBack.Controller
             buffer = new BlockingCollectionBuffer();
             analyzer = StaticAnalyzerFactory.createAnalyzer(buffer, (IController)this);
             observerController.analyzer = (Analyzer.Analyzer)analyzer;
+            // A stop during an earlier start's wait must not keep this run's listeners away.
+            observerController.stop = false;
 
 
             crawlManager = new CrawlManager(startParam, buffer);
