@@ -93,22 +93,22 @@ namespace TrackBack.Analyzer
         /// </summary>
         public override string ToString()
         {
-            string cat = "";
+            string categoryText = "";
             if (this.category != null && this.category.Count > 0)
             {
 
                 foreach (var item in this.category)
                 {
-                    cat += item.ToString() + ",";
+                    categoryText += item.ToString() + ",";
                 }
 
             }
-            string tmpURLs = "";
+            string urlText = "";
             if (this.urls != null && this.urls.Count > 0)
             {
                 foreach (var item in this.urls)
                 {
-                    tmpURLs += item.Key + "<" + item.Value + ">";
+                    urlText += item.Key + "<" + item.Value + ">";
                 }
             }
 
@@ -125,9 +125,9 @@ namespace TrackBack.Analyzer
                 this.overallFrequency + "\"" +
                 this.overallTraffic + "\"" +
                 this.searchDepth + "\"" +
-                cat +
+                categoryText +
                  "\"" +
-                tmpURLs +
+                urlText +
                 "]";
         }
         /// <summary>

@@ -194,15 +194,13 @@ namespace TrackBack.Analyzer
         {
             // Returns the first match only, even if several vertices share the domain; a null
             // domain returns null.
-            GraphNode pn;
             if (mainDomain != null)
             {
                 foreach (var node in graph.Vertices)
                 {
                     if (node.mainDomain == mainDomain)
                     {
-                        pn = node;
-                        return pn;
+                        return node;
                     }
                 }
             }
@@ -215,14 +213,12 @@ namespace TrackBack.Analyzer
         /// </summary>
         public GraphNode getDataById(int id)
         {
-            GraphNode pn;
             // Linear scan over all vertices; returns null if no node has the id.
             foreach (GraphNode node in graph.Vertices)
             {
                 if (node.id == id)
                 {
-                    pn = (GraphNode)node;
-                    return pn;
+                    return node;
                 }
             }
             return null;
@@ -245,8 +241,7 @@ namespace TrackBack.Analyzer
                 {
                     if (node.ip == ip)
                     {
-                        GraphNode pn = node;
-                        return pn;
+                        return node;
                     }
                 }
             }
@@ -278,10 +273,8 @@ namespace TrackBack.Analyzer
 
                 // Union removes duplicate pairs, but the same id with two different URLs makes
                 // ToDictionary throw.
-                Dictionary<long, String> dict =
-                   nodeToMerge.urls.Union(nodeToAdd.urls).
+                nodeToMerge.urls = nodeToMerge.urls.Union(nodeToAdd.urls).
                    ToDictionary(key => key.Key, value => value.Value);
-                nodeToMerge.urls = dict;
 
                 if (!nodeToAdd.isTcp)
                 {
@@ -360,29 +353,25 @@ namespace TrackBack.Analyzer
         /// <param name="filePath">file path to read TrackBackFiles</param>
         public QuickGraph import(String filePath, Analyzer analyzer)
         {
-            List<String> ids = new List<string>();
-            List<String> amDomains = new List<string>();
+            List<String> initialDomains = new List<string>();
+            List<String> analyzedDomains = new List<string>();
 
             BidirectionalGraph<GraphNode, GraphEdge> importedGraph =
                 new BidirectionalGraph<GraphNode, GraphEdge>();
 
             if (filePath != null && filePath != "")
             {
-                IEnumerable<string> file = File.ReadLines(filePath);
-
-                foreach (string line in file)
+                foreach (string line in File.ReadLines(filePath))
                 {
                     // Prefix checks are case-sensitive and take only the first character; a header
                     // or comment line starting with d, a, n or e would be misread.
                     if (line.StartsWith("d"))
                     {
-                        string tmpID = line.Substring(1, line.Length - 1);
-                        ids.Add(tmpID);
+                        initialDomains.Add(line.Substring(1, line.Length - 1));
                     }
                     if (line.StartsWith("a"))
                     {
-                        string tmpDomain = line.Substring(1, line.Length - 1);
-                        amDomains.Add(tmpDomain);
+                        analyzedDomains.Add(line.Substring(1, line.Length - 1));
                     }
                     if (line.StartsWith("n"))
                     {
@@ -407,24 +396,24 @@ namespace TrackBack.Analyzer
                     }
                     else if (line.StartsWith("e"))
                     {
-                        int ifrequency;
-                        long ltraffic;
+                        int frequency;
+                        long traffic;
                         GraphNode source, target;
-                        readEdge( importedGraph, line, out ifrequency , out ltraffic, out source, out target);
+                        readEdge(importedGraph, line, out frequency, out traffic, out source, out target);
 
                         if (source != null && target != null)
                         {
                             // Edges whose endpoints were not found are skipped rather than treated
                             // as an error.
-                            importedGraph.AddEdge(new GraphEdge(source, target, ltraffic, ifrequency));
+                            importedGraph.AddEdge(new GraphEdge(source, target, traffic, frequency));
                         }
                     }
                 }
             }
             // Importing replaces the analyzer's domain lists and data. The returned graph wraps
             // the same imported graph as analyzer.data.
-            analyzer.initialAnalyzedDomains = ids;
-            analyzer.analyzedDomains = amDomains;
+            analyzer.initialAnalyzedDomains = initialDomains;
+            analyzer.analyzedDomains = analyzedDomains;
             analyzer.data = new QuickGraph(importedGraph);
 
             return new QuickGraph(importedGraph);
@@ -437,7 +426,7 @@ namespace TrackBack.Analyzer
         }
 
         private static void readEdge(BidirectionalGraph<GraphNode, GraphEdge> importedGraph, string line,
-            out int ifrequency, out long ltraffic, out GraphNode source, out GraphNode target)
+            out int frequency, out long traffic, out GraphNode source, out GraphNode target)
         {
             if (line == null)
             {
@@ -450,27 +439,20 @@ namespace TrackBack.Analyzer
             {
                 throw new SerializationException("miss at least on edge's attribute trying to read data file.");
             }
-            string stFrequency = "0", stTraffic = "0"
-
-
-                , source1 = elems[0].Substring(2)
-                , stFrequency1 = elems[1]
-                , stTraffic1 = elems[2]
-                , target1 = elems[3].Substring(0, elems[3].Length - 1);
-            stFrequency = stFrequency1;
-            stTraffic = stTraffic1;
-            ifrequency = Convert.ToInt32(stFrequency);
-            ltraffic = Convert.ToInt64(stTraffic);
+            string sourceDomain = elems[0].Substring(2);
+            string targetDomain = elems[3].Substring(0, elems[3].Length - 1);
+            frequency = Convert.ToInt32(elems[1]);
+            traffic = Convert.ToInt64(elems[2]);
             source = null; target = null;
             // Endpoints are matched by mainDomain. If several nodes share a domain, the last match
             // wins.
             foreach (GraphNode gn in importedGraph.Vertices)
             {
-                if (gn.mainDomain == source1)
+                if (gn.mainDomain == sourceDomain)
                 {
                     source = gn;
                 }
-                if (gn.mainDomain == target1)
+                if (gn.mainDomain == targetDomain)
                 {
                     target = gn;
                 }
@@ -478,8 +460,8 @@ namespace TrackBack.Analyzer
         }
 
         private static void readNode(string line, out string mainDomain, out string ip, out string country,
-            out Point plocation, out long lid, out int ioverallFrequency, out int ioverallTraffic,
-            out int isearchDepth, out Dictionary<long, string> durls, out List<EnumCategory> categories)
+            out Point location, out long id, out int overallFrequency, out int overallTraffic,
+            out int searchDepth, out Dictionary<long, string> urls, out List<EnumCategory> categories)
         {
             if (line == null)
             {
@@ -493,74 +475,63 @@ namespace TrackBack.Analyzer
             }
             mainDomain = elems[0].Substring(2);
             ip = elems[1];
-            string id = elems[2];
-            string location = elems[3];
             country = elems[4];
-            string ofq = "0", ot = "0", sd = "0";
-            ofq = elems[5];
-            ot = elems[6];
-            sd = elems[7];
-            string[] cat1 = elems[8].Split(',');
-            string[] urls1 = null;
+            string[] categoryNames = elems[8].Split(',');
+            string[] urlEntries = null;
             // The URL field ends with ">]". Dropping two characters and splitting on ">" leaves
             // "id<url" pieces. For example, "5<a>7<b>]" becomes "5<a>7<b", which splits into "5<a"
             // and "7<b".
             if (elems[9].Length > 1)
             {
-                urls1 = elems[9].Substring(0, elems[9].Length - 2).Split('>');
+                urlEntries = elems[9].Substring(0, elems[9].Length - 2).Split('>');
             }
 
             // Location is written as "x<y". Number parsing follows the current culture, so a file
             // written under a different decimal separator can fail to load.
-            string[] locationPoints = location.Split('<');
+            string[] locationPoints = elems[3].Split('<');
             if (locationPoints.Length != 2)
             {
-                plocation = new Point(0, 0);
+                location = new Point(0, 0);
             }
             else
             {
-                plocation = new Point(Convert.ToDouble(locationPoints[0]),
+                location = new Point(Convert.ToDouble(locationPoints[0]),
                     Convert.ToDouble(locationPoints[1]));
             }
-            lid = Convert.ToInt64(id);
-            ioverallFrequency = Convert.ToInt32(ofq);
-            ioverallTraffic = Convert.ToInt32(ot);
-            isearchDepth = Convert.ToInt32(sd);
-            List<EnumCategory> cat = new List<EnumCategory>();
-            if (cat1 != null)
+            id = Convert.ToInt64(elems[2]);
+            overallFrequency = Convert.ToInt32(elems[5]);
+            overallTraffic = Convert.ToInt32(elems[6]);
+            searchDepth = Convert.ToInt32(elems[7]);
+            categories = new List<EnumCategory>();
+            if (categoryNames != null)
             {
-                foreach (string s in cat1)
+                foreach (string s in categoryNames)
                 {
                     if (s != null && s != "")
                     {
                         // Category names must match EnumCategory exactly; an unknown name makes
                         // Enum.Parse throw.
-                        EnumCategory cy = (EnumCategory)Enum.Parse(typeof(EnumCategory), s);
-                        cat.Add(cy);
+                        categories.Add((EnumCategory)Enum.Parse(typeof(EnumCategory), s));
                     }
 
                 }
             }
-            categories = cat;
-            durls = new Dictionary<long, string>();
-            if (urls1 != null)
+            urls = new Dictionary<long, string>();
+            if (urlEntries != null)
             {
-                foreach (string s in urls1)
+                foreach (string s in urlEntries)
                 {
                     if (s != "")
                     {
-                        string[] tmpTup = s.Split('<');
-                        if (tmpTup.Length != 2)
+                        string[] idAndUrl = s.Split('<');
+                        if (idAndUrl.Length != 2)
                         {
                             throw new SerializationException("miss at least on nodes's attribute trying to read data file.");
                         }
 
-                        long tmpId = Convert.ToInt64(tmpTup[0]);
-                        String tmpUrl = tmpTup[1];
-
                         // A repeated URL id in one line throws, because Dictionary.Add rejects
                         // duplicate keys.
-                        durls.Add(tmpId, tmpUrl);
+                        urls.Add(Convert.ToInt64(idAndUrl[0]), idAndUrl[1]);
                     }
                 }
             }
