@@ -54,7 +54,7 @@ namespace TrackBack.Controller
             this.mainWindow = mainWindow;
             // The buffer is still null here. start() replaces this analyzer with one that uses a
             // real buffer.
-            analyzer = StaticAnalyzerFactory.createAnalyzer(buffer, (IController)this);
+            analyzer = StaticAnalyzerFactory.createAnalyzer(buffer, this);
             observerController = new ObserverController((Analyzer.Analyzer)analyzer);
             observerController.registerModelFinishedEvent(this.mainWindow);
 
@@ -72,14 +72,13 @@ namespace TrackBack.Controller
         {
             lock (syncLock)
             {
-                DateTime firstDateOfYear = new DateTime(2014, 1, 1);
-                DateTime currentDateTime = System.DateTime.Now;
+                DateTime idEpoch = new DateTime(2014, 1, 1);
                 // Milliseconds, not ticks: ticks times 10000 would overflow a long after three years.
-                long diffMilliseconds = (currentDateTime.Ticks - firstDateOfYear.Ticks) / TimeSpan.TicksPerMillisecond;
+                long diffMilliseconds = (DateTime.Now.Ticks - idEpoch.Ticks) / TimeSpan.TicksPerMillisecond;
                 // For example, 5 milliseconds with a counter of 3 gives 50003.
-                long longRAndNr = (diffMilliseconds * 10000 + idCount);
+                long id = diffMilliseconds * 10000 + idCount;
                 idCount = (idCount + 1) % 10000;
-                return longRAndNr;
+                return id;
             }
         }
 
@@ -91,10 +90,10 @@ namespace TrackBack.Controller
         /// </returns>
         private Thread generateAnalyzeThread()
         {
-            Thread tmpAnalyzeThread = new Thread(analyzer.analyze);
-            tmpAnalyzeThread.IsBackground = true;
-            tmpAnalyzeThread.Name = "analyzeThread";
-            return tmpAnalyzeThread;
+            Thread thread = new Thread(analyzer.analyze);
+            thread.IsBackground = true;
+            thread.Name = "analyzeThread";
+            return thread;
         }
 
         /// <summary>
@@ -105,12 +104,12 @@ namespace TrackBack.Controller
         /// </returns>
         private Thread generateCrawlThread()
         {
-            Thread tmpCralwThread = new Thread(crawlManager.crawl);
-            tmpCralwThread.IsBackground = true;
-            tmpCralwThread.Name = "crawlThread";
+            Thread thread = new Thread(crawlManager.crawl);
+            thread.IsBackground = true;
+            thread.Name = "crawlThread";
             // The crawl thread runs in a single-threaded apartment.
-            tmpCralwThread.SetApartmentState(ApartmentState.STA);
-            return tmpCralwThread;
+            thread.SetApartmentState(ApartmentState.STA);
+            return thread;
         }
 
         /// <summary>
@@ -121,7 +120,7 @@ namespace TrackBack.Controller
             // Each start creates a fresh buffer and analyzer, so data from a previous run is no
             // longer used by this controller.
             buffer = new BlockingCollectionBuffer();
-            analyzer = StaticAnalyzerFactory.createAnalyzer(buffer, (IController)this);
+            analyzer = StaticAnalyzerFactory.createAnalyzer(buffer, this);
             observerController.analyzer = (Analyzer.Analyzer)analyzer;
             // A stop during an earlier start's wait must not keep this run's listeners away.
             observerController.stop = false;

@@ -55,7 +55,7 @@ namespace TrackBack.Controller
             analyzer.dbUpdater.dbStatusChanged += observer.updateDbDisplay;
         }
 
-        public void unregisterdBStatusChanged(IDbUpdater observer)
+        public void unregisterDbStatusChanged(IDbUpdater observer)
         {
             analyzer.dbUpdater.dbStatusChanged -= observer.updateDbDisplay;
         }

@@ -144,7 +144,7 @@ namespace TrackBack.View
             {
                 this.mainWindow.toolbarDisplay.startButton.Dispatcher.Invoke(() => this.mainWindow.toolbarDisplay.startButton.IsEnabled = true);
                 this.mainWindow.menuDisplay.Dispatcher.Invoke(() => this.mainWindow.menuDisplay.enableCriticalItems());
-                this.mainWindow.controller.observerController.unregisterdBStatusChanged(this);
+                this.mainWindow.controller.observerController.unregisterDbStatusChanged(this);
                 this.dbStatusTextBlock.Dispatcher.Invoke(() => this.dbStatusTextBlock.Visibility = Visibility.Hidden);
             }
         }
