@@ -64,16 +64,14 @@ namespace TrackBack.Crawler
             {
                 throw new ArgumentOutOfRangeException();
             }
-            Predicate<Page> myPredicate = (Page page) => page.searchDepth == searchDepth;
             // FindAll returns a new list, so removing pages from the result leaves the page list
             // as it was.
-            return pageList.FindAll(myPredicate);
+            return pageList.FindAll(page => page.searchDepth == searchDepth);
         }
         public List<Page> getPages()
         {
             // Returns a copy, so callers can loop over it while the list changes.
-            List<Page> returnPageList = new List<Page>(pageList);
-            return returnPageList;
+            return new List<Page>(pageList);
         }
     }
 }

@@ -169,11 +169,9 @@ namespace TrackBack.Crawler
 
         private void submitNewUrls(List<string> urls)
         {
-            List<string> urlsToBeSubmitted = new List<string>();
             // New links pass the main filter, which includes the seen and blacklist checks, before
             // reaching the algorithm.
-            urlsToBeSubmitted = mainFilter.filter(urls);
-            crawlAlgorithm.addNewLinks(urlsToBeSubmitted);
+            crawlAlgorithm.addNewLinks(mainFilter.filter(urls));
         }
         
         /// <summary>

@@ -21,7 +21,7 @@ namespace TrackBack.Crawler
         private const String FILE_TYPE_PATH = @"..\..\Blacklist\FileTypeWhitelist.txt";
         
         private Regex regex;
-        List<String> legalExtentions = new List<String>();
+        List<String> legalExtensions = new List<String>();
         
         public FilterLegalUrl()
         {
@@ -48,30 +48,28 @@ namespace TrackBack.Crawler
             }
 
             List<String> legalUrls = new List<String>();            
-            string tempUrl = null;
 
             foreach (String url in listToFilter)
             {            
-                tempUrl = url;
-                tempUrl = cutAnchor(tempUrl);
+                string urlWithoutAnchor = cutAnchor(url);
 
                 // This checks the original url for emptiness, not the one with the anchor removed;
                 // "#x" becomes "" and is then rejected by the scheme check.
-                if (tempUrl == null || url.Length == 0)
+                if (urlWithoutAnchor == null || url.Length == 0)
                 {
                     continue;
                 }
 
-                if (isCorrectUrl(tempUrl))
+                if (isCorrectUrl(urlWithoutAnchor))
                 {
                     Uri uri ;
-                    if(Uri.TryCreate(tempUrl,UriKind.Absolute,out uri) && uri.Authority != "")
+                    if(Uri.TryCreate(urlWithoutAnchor,UriKind.Absolute,out uri) && uri.Authority != "")
                     {
-                        legalUrls.Add(tempUrl);
+                        legalUrls.Add(urlWithoutAnchor);
                     }
                     else
                     {
-                        Debug.WriteLine(url.ToString() + " ist keine gültige Url");
+                        Debug.WriteLine(url + " ist keine gültige Url");
                     }
                 }
             }
@@ -123,7 +121,7 @@ namespace TrackBack.Crawler
 
                 if (endOfUrl.Contains("."))
                 {
-                    foreach (string fileExtension in legalExtentions)
+                    foreach (string fileExtension in legalExtensions)
                     {
                         // Whitelisted extensions are matched as substrings, so a listed "htm" also
                         // matches ".html".
@@ -169,7 +167,7 @@ namespace TrackBack.Crawler
         }
 
         /*
-         * reads the file type whitelist and adds its entries to legalExtentions
+         * reads the file type whitelist and adds its entries to legalExtensions
          */
         private void parseExtFilesList(String filePath)
         {           
@@ -192,7 +190,7 @@ namespace TrackBack.Crawler
                     // A blank line would match every ending with a dot, so it is skipped.
                     if (extension != "")
                     {
-                        legalExtentions.Add(extension);
+                        legalExtensions.Add(extension);
                     }
                 }
             }

@@ -43,21 +43,21 @@ namespace TrackBack.Crawler
         {
             // The previous filter runs first; this filter only reduces its result.
             List<string> toCrawl = prevFilter.filter(listToFilter);
-            List<string> rList = new List<string>();
+            List<string> filteredUrls = new List<string>();
 
 
             foreach (string url in toCrawl)
             {
-                string tmp = trimToCrawlableMainDomain(url);
+                string mainDomainUrl = trimToCrawlableMainDomain(url);
                 // List.Contains is a linear search, so each page costs time in proportion to the
                 // number of domains already seen.
-                if (!seenMainDomains.Contains(tmp))
+                if (!seenMainDomains.Contains(mainDomainUrl))
                 {
-                    seenMainDomains.Add(tmp);
-                    rList.Add(tmp);
+                    seenMainDomains.Add(mainDomainUrl);
+                    filteredUrls.Add(mainDomainUrl);
                 }
             }
-            return rList;
+            return filteredUrls;
         }
 
         /// <summary>
@@ -73,13 +73,13 @@ namespace TrackBack.Crawler
         {
             // A relative or malformed URL makes the Uri constructor throw, which aborts filtering
             // the whole list.
-            String tmp = new Uri(url, UriKind.Absolute).Host;
+            String mainDomainUrl = new Uri(url, UriKind.Absolute).Host;
             // Host never contains a scheme, so the prefix is always added.
-            if (!tmp.StartsWith("http://"))
+            if (!mainDomainUrl.StartsWith("http://"))
             {
-                tmp = "http://" + tmp;
+                mainDomainUrl = "http://" + mainDomainUrl;
             }
-            return tmp;
+            return mainDomainUrl;
         }
     }
 }

@@ -26,19 +26,17 @@ namespace TrackBack.Crawler
 
         public override List<string> filter(List<string> urlsToFilter)
         {
-            List<string> filteredUrlsList;
-            List<string> filteredList1 = prevFilter.filter(urlsToFilter);
+            List<string> filteredList = prevFilter.filter(urlsToFilter);
 
             filteredUrlsQueue = new ConcurrentQueue<string>();
 
             // Runs in parallel, so the output order does not follow the input order.
-            Parallel.ForEach(filteredList1, (url) =>
+            Parallel.ForEach(filteredList, (url) =>
             {
                 filterSingleUrl(url);
             });
 
-            filteredUrlsList = filteredUrlsQueue.ToList();
-            return filteredUrlsList;
+            return filteredUrlsQueue.ToList();
         }
 
         private void filterSingleUrl(string url)
@@ -81,11 +79,11 @@ namespace TrackBack.Crawler
             {
                 String robotsContent = "";
                 using (var response = (HttpWebResponse)request.GetResponse())
-                using (StreamReader response_result = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII))
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII))
                 {
                     //Read the Robots.txt Content
                     String line;
-                    while ((line = response_result.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         if (line != "")
                         {
@@ -119,9 +117,8 @@ namespace TrackBack.Crawler
             return robots;
         }
 
-        private string redirect(string _robotsUrl)
+        private string redirect(string robotsUrl)
         {
-            string robotsUrl = _robotsUrl;
             string newRobotsUrl = "";
 
             var currentHeaderResponse = "redirect";
@@ -137,9 +134,9 @@ namespace TrackBack.Crawler
                     var request = WebRequest.CreateHttp(robotsUrl);
                     request.AllowAutoRedirect = false;
 
-                    using (var robots_response = (HttpWebResponse)request.GetResponse())
+                    using (var response = (HttpWebResponse)request.GetResponse())
                     {
-                        currentHeaderResponse = robots_response.GetResponseHeader("Location");
+                        currentHeaderResponse = response.GetResponseHeader("Location");
                         // Lower-casing also changes the case of the redirected path.
                         currentHeaderResponse = currentHeaderResponse.Trim().ToLower();
 

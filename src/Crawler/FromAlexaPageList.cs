@@ -47,7 +47,7 @@ namespace TrackBack.Crawler
                 List<String> urlsFromAlexa = new List<string>();
                 WebBrowser browser = new System.Windows.Forms.WebBrowser();
                 System.Windows.Forms.HtmlDocument doc = null;
-                List<HtmlElement> Elements = new List<HtmlElement>();
+                List<HtmlElement> elements = new List<HtmlElement>();
 
 
                 //alexa shows 25 on each page, have to loop until max is fullfilled.
@@ -56,7 +56,7 @@ namespace TrackBack.Crawler
                 {
                     // One page is fetched per 25 sites. With max 60, pages 0 to 2 are fetched and
                     // only 10 sites are taken from the last one.
-                    string urlToExtract = urlStart + ((int)pageNr).ToString() + urlEnd;
+                    string urlToExtract = urlStart + pageNr.ToString() + urlEnd;
                     browser.Navigate(urlToExtract);
                     // Pumps messages until the page is loaded, with no timeout.
                     while (browser.ReadyState != System.Windows.Forms.WebBrowserReadyState.Complete)
@@ -64,14 +64,14 @@ namespace TrackBack.Crawler
                     doc = browser.Document;
                     if (doc != null)
                     {
-                        Elements = getElementsByClass(doc, "desc-container");
+                        elements = getElementsByClass(doc, "desc-container");
 
                         //Each page 25 top sites. ( -1 until n << max)
                         for (int i = 0; i < 25 && pageNr * 25 + i < max; i++)
                         {
                             // A page with fewer than 25 matches throws here. The catch below then
                             // drops every URL collected so far.
-                            HtmlElement e = Elements[i];
+                            HtmlElement e = elements[i];
 
                             String url = e.FirstChild.FirstChild.InnerHtml;
                             urlsFromAlexa.Add("http://www." + url);

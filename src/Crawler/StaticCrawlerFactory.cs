@@ -22,15 +22,15 @@ namespace TrackBack.Crawler
             Type type;        
             // Each filter wraps the previous one, so filters listed later run after those listed
             // earlier.
-            foreach(EnumFilter filtereEnum in filters)
+            foreach(EnumFilter filterEnum in filters)
             {
                 // Filter enum names must equal class names in IFilter's namespace; Activator picks
                 // the constructor from the argument list.
-                type = Type.GetType(typeof(IFilter).Namespace + "." + filtereEnum.ToString(), false);
+                type = Type.GetType(typeof(IFilter).Namespace + "." + filterEnum.ToString(), false);
 
                 if (type == null)
                 {
-                    throw new InvalidOperationException(filtereEnum.ToString() + " is not a known Filter type");
+                    throw new InvalidOperationException(filterEnum.ToString() + " is not a known Filter type");
                 }
 
                 if (!typeof(IFilter).IsAssignableFrom(type))
@@ -38,7 +38,7 @@ namespace TrackBack.Crawler
                     throw new InvalidOperationException(type.Name + " has nothing to do with IFilter");
                 }
 
-                switch (filtereEnum)
+                switch (filterEnum)
                 {
                     case EnumFilter.FilterRegex:
                         filter = (IFilter)Activator.CreateInstance(type, new object[]{filter,regex});
