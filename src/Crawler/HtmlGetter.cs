@@ -33,7 +33,7 @@ namespace TrackBack.Crawler
         private Uri currentUrl;
         private String navigateErrorString = "";
 
-        private WebBrowser webBrowser1;
+        private WebBrowser webBrowser;
         private System.Windows.Forms.Timer maxTimeToCrawlTimer;
         private bool timerExpired = false;
         private bool docCompleted = false;
@@ -51,9 +51,9 @@ namespace TrackBack.Crawler
         private int openConnections = 0;
         private int scrolls = 0;
 
-        public HtmlGetter(WebBrowser webBrowser1)
+        public HtmlGetter(WebBrowser webBrowser)
         {
-            this.webBrowser1 = webBrowser1;
+            this.webBrowser = webBrowser;
 
             maxTimeToCrawlTimer = new System.Windows.Forms.Timer();
             maxTimeToCrawlTimer.Interval = MAX_TIME_INTERVAL;
@@ -62,15 +62,15 @@ namespace TrackBack.Crawler
             scrollTimer.Interval = MAX_SCROLL_INTERVAL;
             scrollTimer.Tick += new EventHandler(scrollTimer_Tick);
 
-            webBrowser1.NavigateError += new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser1_NavigateError);            
-            webBrowser1.ShowMessage += new EventHandler<ExtendedWebbrowser.ShowMessageEventArgs>(webBrowser1_ShowMessage);
-            webBrowser1.StartNewWindow += new EventHandler<ExtendedWebbrowser.BrowserExtendedNavigatingEventArgs>(webBrowser1_StartNewWindow);
-            webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_DocumentCompleted);
-            webBrowser1.ScriptErrorsSuppressed = true;
-            webBrowser1.ProgressChanged += new WebBrowserProgressChangedEventHandler(webBrowser1_ProgressChanged);
+            webBrowser.NavigateError += new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser_NavigateError);            
+            webBrowser.ShowMessage += new EventHandler<ExtendedWebbrowser.ShowMessageEventArgs>(webBrowser_ShowMessage);
+            webBrowser.StartNewWindow += new EventHandler<ExtendedWebbrowser.BrowserExtendedNavigatingEventArgs>(webBrowser_StartNewWindow);
+            webBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser_DocumentCompleted);
+            webBrowser.ScriptErrorsSuppressed = true;
+            webBrowser.ProgressChanged += new WebBrowserProgressChangedEventHandler(webBrowser_ProgressChanged);
 
             // This blocks user input, not programmatic Navigate calls.
-            webBrowser1.Enabled = false; //can't navigate to this browser 
+            webBrowser.Enabled = false; //can't navigate to this browser 
         }
 
         public Page fillPage(Page page)
@@ -79,7 +79,7 @@ namespace TrackBack.Crawler
 
             // flush removes this handler after each page, so it has to be added again here; the
             // constructor also adds it, so on the first page two copies are attached.
-            webBrowser1.NavigateError += new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser1_NavigateError);
+            webBrowser.NavigateError += new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser_NavigateError);
             maxTimeToCrawlTimer.Start();
             docCompleted = false;
             navigateToCurrentUrl();
@@ -99,7 +99,7 @@ namespace TrackBack.Crawler
                     Application.DoEvents(); // needet for Browser -> Works fine and fast, so do not remove
                 }
             }                       
-            catch (System.Threading.ThreadAbortException e){
+            catch (System.Threading.ThreadAbortException){
                 Log.notifyError("Crawl aborted by user", EventLogEntryType.Warning, this.GetType().Name);
                 stop();         
             }
@@ -125,15 +125,15 @@ namespace TrackBack.Crawler
 
 
         /* WebBrowserEvent Methods */
-        void webBrowser1_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+        void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             // DocumentCompleted also fires for frames, so only the event for the top-level URL
             // with the browser idle is accepted, and only once per page.
-            if (!webBrowser1.IsBusy && webBrowser1.Url == e.Url && webBrowser1.ReadyState == WebBrowserReadyState.Complete
+            if (!webBrowser.IsBusy && webBrowser.Url == e.Url && webBrowser.ReadyState == WebBrowserReadyState.Complete
                 && !docCompleted && !navigateError && !docCompletedFired)
             {
                 docCompletedFired = true;
-                if (webBrowser1.Document.Body == null)
+                if (webBrowser.Document.Body == null)
                 {
                     navigateErrorString = "Document Body is null: " + e.Url;
                     navigateError = true;
@@ -142,8 +142,8 @@ namespace TrackBack.Crawler
                 {
                     // Download events are tracked only after the first complete, so lazy loads
                     // triggered by scrolling keep the page open.
-                    webBrowser1.DownloadBegin += new EventHandler(webBrowser1_DownloadBegin);
-                    webBrowser1.DownloadComplete += new EventHandler(webBrowser1_DownloadComplete);
+                    webBrowser.DownloadBegin += new EventHandler(webBrowser_DownloadBegin);
+                    webBrowser.DownloadComplete += new EventHandler(webBrowser_DownloadComplete);
                                        
                     // Calls the tick handler once straight away so that scrolling starts without
                     // waiting for the first 100 ms interval.
@@ -153,7 +153,7 @@ namespace TrackBack.Crawler
             }
         }
 
-        private void webBrowser1_ProgressChanged(Object sender, WebBrowserProgressChangedEventArgs e)
+        private void webBrowser_ProgressChanged(Object sender, WebBrowserProgressChangedEventArgs e)
         {
             InjectAlertBlocker();
         }
@@ -162,20 +162,20 @@ namespace TrackBack.Crawler
         /// A new download restarts the scroll count and pauses measuring until the download
         /// finishes.
         /// </summary>
-        void webBrowser1_DownloadBegin(object sender, EventArgs e)
+        void webBrowser_DownloadBegin(object sender, EventArgs e)
         {
             scrolls = 0;
             scrollTimer.Stop();
             openConnections++;
         }
 
-        void webBrowser1_DownloadComplete(object sender, EventArgs e)
+        void webBrowser_DownloadComplete(object sender, EventArgs e)
         {
             openConnections--;
              scrollTimer.Start();
         }
 
-        void webBrowser1_NavigateError(object sender, ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs e)
+        void webBrowser_NavigateError(object sender, ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs e)
         {
             // Errors for sub-resources are ignored; only a failure of the page itself aborts the
             // crawl.
@@ -186,13 +186,13 @@ namespace TrackBack.Crawler
             }            
         }
 
-        private void webBrowser1_StartNewWindow(object sender, ExtendedWebbrowser.BrowserExtendedNavigatingEventArgs e)
+        private void webBrowser_StartNewWindow(object sender, ExtendedWebbrowser.BrowserExtendedNavigatingEventArgs e)
         {
             // Pop-up windows are cancelled so that all navigation stays in this browser.
             e.Cancel = true;
         }
 
-        private void webBrowser1_ShowMessage(object sender, ExtendedWebbrowser.ShowMessageEventArgs e)
+        private void webBrowser_ShowMessage(object sender, ExtendedWebbrowser.ShowMessageEventArgs e)
         {
             // Suppresses message boxes, which would otherwise block the loop.
             e.Result = 0;
@@ -208,25 +208,25 @@ namespace TrackBack.Crawler
          */
         void scrollTimer_Tick(Object sender, EventArgs e)
         {
-            if (webBrowser1.Document.Body == null)
+            if (webBrowser.Document.Body == null)
             {
                 navigateErrorString = "Document Body is null: " + currentUrl.ToString();
                 navigateError = true;
             }
             else
             {
-                int scrollRectHeight = webBrowser1.Document.Body.ScrollRectangle.Height;
+                int scrollRectHeight = webBrowser.Document.Body.ScrollRectangle.Height;
                 if (scrolls <= MAX_SCROLLS)
                 {
-                    webBrowser1.Document.Window.ScrollTo(0, webBrowser1.Document.Body.ScrollRectangle.Height); 
+                    webBrowser.Document.Window.ScrollTo(0, webBrowser.Document.Body.ScrollRectangle.Height); 
                     scrolls++;
                 }
                 else
                 {
-                    int currentScrollRectHeight = webBrowser1.Document.Body.ScrollRectangle.Height;
-                    long currentDocLength = webBrowser1.DocumentStream.Length;
-                    int currentImageCount = webBrowser1.Document.Images.Count;
-                    int currentLinkCount = webBrowser1.Document.Links.Count;
+                    int currentScrollRectHeight = webBrowser.Document.Body.ScrollRectangle.Height;
+                    long currentDocLength = webBrowser.DocumentStream.Length;
+                    int currentImageCount = webBrowser.Document.Images.Count;
+                    int currentLinkCount = webBrowser.Document.Links.Count;
 
                     checkDocCompleted(currentDocLength, currentScrollRectHeight, currentImageCount, currentLinkCount);
                     saveOldValues(currentScrollRectHeight,currentDocLength,currentImageCount,currentLinkCount);
@@ -298,18 +298,18 @@ namespace TrackBack.Crawler
                             window.onunload = function () { }; 
                             window.onbeforeunload = function () { };";
 
-            if (webBrowser1.Document != null)
+            if (webBrowser.Document != null)
             {
                 // Replaces dialog and unload hooks on every progress step, because each new
                 // document gets fresh window functions.
-                webBrowser1.Document.InvokeScript("execScript", new Object[] { blockScript, "JavaScript" });
+                webBrowser.Document.InvokeScript("execScript", new Object[] { blockScript, "JavaScript" });
             }            
 		}
 
         private void flush()
         {
-            webBrowser1.Stop();
-            webBrowser1.NavigateError -= new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser1_NavigateError);
+            webBrowser.Stop();
+            webBrowser.NavigateError -= new EventHandler<ExtendedWebbrowser.WebBrowserNavigateErrorEventArgs>(webBrowser_NavigateError);
 
             maxTimeToCrawlTimer.Stop();
             scrollTimer.Stop();            
@@ -322,8 +322,8 @@ namespace TrackBack.Crawler
             oldLinkCount = -1;
             openConnections = 0;
 
-            webBrowser1.DownloadBegin -= new EventHandler(webBrowser1_DownloadBegin);
-            webBrowser1.DownloadComplete -= new EventHandler(webBrowser1_DownloadComplete);
+            webBrowser.DownloadBegin -= new EventHandler(webBrowser_DownloadBegin);
+            webBrowser.DownloadComplete -= new EventHandler(webBrowser_DownloadComplete);
 
             navigateError = false;
             navigateErrorString = "";
@@ -342,7 +342,7 @@ namespace TrackBack.Crawler
             {
                 currentUrl = new Uri(url);
             }
-            catch (UriFormatException e)
+            catch (UriFormatException)
             {
                 Log.notifyError("Given url was not correct: " + url, EventLogEntryType.Warning, this.GetType().Name);
                 throw new ArgumentException("Given url was not correct: " + url);
@@ -352,18 +352,18 @@ namespace TrackBack.Crawler
         private void navigateToCurrentUrl()
         {
             //this conversion is needed, because the webbrowser is from another thread
-            webBrowser1.Invoke(new Action(delegate()
+            webBrowser.Invoke(new Action(delegate()
             {
-               webBrowser1.Navigate(currentUrl);
+               webBrowser.Navigate(currentUrl);
             }));
         }
 
         private HtmlDocument getCurrentHtmlDoc()
         {
             HtmlDocument htmlDoc = null;
-            webBrowser1.Invoke(new Action(delegate() //Getting the HtmlDoc from another thread
+            webBrowser.Invoke(new Action(delegate() //Getting the HtmlDoc from another thread
             {
-                htmlDoc = webBrowser1.Document;
+                htmlDoc = webBrowser.Document;
             }));
 
             if (htmlDoc == null)
@@ -379,12 +379,12 @@ namespace TrackBack.Crawler
         private List<String> getLinks(HtmlDocument htmlDoc)
         {
             
-            List<string> tcpURL = new List<string>();
-            foreach(HtmlElement e in @htmlDoc.Links){
-                tcpURL.Add(e.GetAttribute("href"));
+            List<string> links = new List<string>();
+            foreach(HtmlElement e in htmlDoc.Links){
+                links.Add(e.GetAttribute("href"));
             }
 
-            return tcpURL;
+            return links;
         }
 
         private List<String> getImgs(HtmlDocument htmlDoc)
