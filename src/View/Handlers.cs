@@ -10,7 +10,7 @@ namespace TrackBack.View
     /// <summary>
     /// Handles a click on one of the menu's Export items.
     /// </summary>
-    public delegate void ExpontButtonClickHandler(object sender, EventArgs e);
+    public delegate void ExportButtonClickHandler(object sender, EventArgs e);
 
     /// <summary>
     /// Handles a click on the menu's Quit item.

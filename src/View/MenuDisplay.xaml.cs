@@ -15,8 +15,8 @@ namespace TrackBack.View
         /// subscribers must not read the second parameter.
         /// </summary>
         public event ImportButtonClickHandler ImportButtonClick;
-        public event ExpontButtonClickHandler ExportDatastructureClick;
-        public event ExpontButtonClickHandler ExportStatisticClick;
+        public event ExportButtonClickHandler ExportDatastructureClick;
+        public event ExportButtonClickHandler ExportStatisticClick;
         public event QuitButtonClickHandler QuitButtonClick;
         public event UpdateUIHandler UpdateUI;
         public event ShowLogButtonClickHandler ShowLogButtonClick;
