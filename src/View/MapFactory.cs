@@ -153,54 +153,52 @@ namespace TrackBack.View
 			DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(JsonData));
 			Array nodeArray = data.Vertices.ToArray();
 			Array edgeArray = data.Edges.ToArray();
-			JsonNode booNode;
-			JsonEdge booEdge;
+			JsonNode jsonNode;
+			JsonEdge jsonEdge;
 			List<JsonNode> nodeList = new List<JsonNode>();
 			List<JsonEdge> edgeList = new List<JsonEdge>();
 			foreach (GraphNode node in nodeArray)
 			{
-				booNode = new JsonNode();
-				booNode.id = node.id;
-				booNode.ip = node.ip;
-				booNode.domain = node.mainDomain;
-				booNode.locationX = node.location.x;
-				booNode.locationY = node.location.y;
+				jsonNode = new JsonNode();
+				jsonNode.id = node.id;
+				jsonNode.ip = node.ip;
+				jsonNode.domain = node.mainDomain;
+				jsonNode.locationX = node.location.x;
+				jsonNode.locationY = node.location.y;
 				if (node.country != null && node.country != "" && node.country.ToLower() != "reserved")
 				{
-					booNode.country = node.country;
+					jsonNode.country = node.country;
 				}
 				else
 				{
-					booNode.country = "default";
+					jsonNode.country = "default";
 				}
-				booNode.frequency = node.overallFrequency;
-				booNode.traffic = getTrafficString(node.overallTraffic);
-				booNode.searchDepth = node.searchDepth;
-				booNode.urls = new string[node.urls.Values.Count];
-				node.urls.Values.CopyTo(booNode.urls, 0);
-				nodeList.Add(booNode);
+				jsonNode.frequency = node.overallFrequency;
+				jsonNode.traffic = getTrafficString(node.overallTraffic);
+				jsonNode.searchDepth = node.searchDepth;
+				jsonNode.urls = new string[node.urls.Values.Count];
+				node.urls.Values.CopyTo(jsonNode.urls, 0);
+				nodeList.Add(jsonNode);
 			}
 
 			foreach (GraphEdge edge in edgeArray)
 			{
-				booEdge = new JsonEdge();
-				booEdge.frequency = edge.frequency;
-				booEdge.traffic = getTrafficString(edge.traffic);
-				booEdge.sourceIp = edge.Source.ip;
-				booEdge.targetIp = edge.Target.ip;
+				jsonEdge = new JsonEdge();
+				jsonEdge.frequency = edge.frequency;
+				jsonEdge.traffic = getTrafficString(edge.traffic);
+				jsonEdge.sourceIp = edge.Source.ip;
+				jsonEdge.targetIp = edge.Target.ip;
 				// Edges refer to nodes by their index in nodeArray, which is also the order of
 				// nodeList. A vertex missing from the array gives -1.
-				booEdge.source = Array.IndexOf(nodeArray, edge.Source);
-				booEdge.target = Array.IndexOf(nodeArray, edge.Target);
-				edgeList.Add(booEdge);
+				jsonEdge.source = Array.IndexOf(nodeArray, edge.Source);
+				jsonEdge.target = Array.IndexOf(nodeArray, edge.Target);
+				edgeList.Add(jsonEdge);
 			}
 
 			JsonData map = new JsonData();
-			long currentTime = Controller.Controller.nextID();
-            myId = currentTime;
+            myId = Controller.Controller.nextID();
 			map.nodeList = nodeList;
 			map.edgeList = edgeList;
-            string currentTimeString = myId.ToString();
 			try
 			{
                 // write the new data
@@ -224,7 +222,7 @@ namespace TrackBack.View
                 // write the timestamp in a file, after data.json, so a failed write is tried again
                 using (StreamWriter timeWriter = new StreamWriter("..\\\\..\\\\..\\\\Map\\\\src\\\\timestamp.txt"))
                 {
-                    timeWriter.WriteLine(currentTimeString);
+                    timeWriter.WriteLine(myId.ToString());
                 }
 			}
 			catch (IOException)
@@ -359,7 +357,7 @@ namespace TrackBack.View
 		{
 			// The map pages are resolved relative to the working directory, not the executable, so
 			// starting from another directory breaks the paths.
-			Uri emptyUri = new Uri(System.IO.Directory.GetCurrentDirectory());
+			Uri currentDirectoryUri = new Uri(System.IO.Directory.GetCurrentDirectory());
 			Uri relativeUri = new Uri("..\\..\\Map\\maps.html", UriKind.Relative);
 			try
 			{
@@ -383,8 +381,7 @@ namespace TrackBack.View
 			}
 			catch (NullReferenceException)
             {}
-			Uri absUri = new Uri(emptyUri, relativeUri);
-			return absUri;
+			return new Uri(currentDirectoryUri, relativeUri);
 		}
 	}
 }
