@@ -39,8 +39,7 @@ namespace TrackBack.View
         /// <param name="currentGraph"></param>
         private void buildGraph(BidirectionalGraph<GraphNode, GraphEdge> currentGraph)
         {
-            BidirectionalGraph<GraphNode, GraphEdge> importedGraph = currentGraph;
-            this.graphToVisualize = wrapGraph(ref importedGraph);
+            this.graphToVisualize = wrapGraph(ref currentGraph);
             
         }
 
@@ -57,8 +56,7 @@ namespace TrackBack.View
             // single displayed vertex.
             foreach (GraphNode elem in importedGraph.Vertices)
             {
-                string elemMainDomain = elem.mainDomain;
-                resultGraph.AddVertex(elemMainDomain);
+                resultGraph.AddVertex(elem.mainDomain);
             }
             // Edges are rewritten onto main domains. A link between two pages of the same main
             // domain becomes a self-loop on that domain.

@@ -225,9 +225,8 @@ namespace TrackBack.View
                 }
             }
          
-            Startparameter param = new Startparameter(crawlalgorithm, filter, filterRegex, abortSites,
+            return new Startparameter(crawlalgorithm, filter, filterRegex, abortSites,
                                      abortHops, source, urlList, urlAmount, category, country, blacklists);
-            return param;
         }
 
         /// <summary>
@@ -332,14 +331,13 @@ namespace TrackBack.View
         /// <param name="urls"></param>
         private string correctUrls(string urls)
         {
-            string currUrls = urls;
-            string[] urlStrings = currUrls.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] urlStrings = urls.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 
             // With no non-empty line, the text is returned unchanged instead of indexing
             // urlStrings[0].
             if (urlStrings.Length == 0)
             {
-                return currUrls;
+                return urls;
             }
 
             //Adding http:// to each line that not includes it 
@@ -479,15 +477,15 @@ namespace TrackBack.View
         {
             // Toggles membership instead of reading isSelected. This relies on Checked and
             // Unchecked alternating for each box, starting from unselected.
-            EnumBlacklist tmp = (EnumBlacklist)Enum.Parse(typeof(EnumBlacklist), changedBlacklist.blacklist.ToUpper());
+            EnumBlacklist blacklist = (EnumBlacklist)Enum.Parse(typeof(EnumBlacklist), changedBlacklist.blacklist.ToUpper());
             
-            if (blacklists.Contains(tmp))
+            if (blacklists.Contains(blacklist))
             {
-                blacklists.Remove(tmp);
+                blacklists.Remove(blacklist);
             }
             else
             {
-                blacklists.Add(tmp);
+                blacklists.Add(blacklist);
             }
         }
         /// <summary>

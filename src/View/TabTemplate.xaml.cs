@@ -16,7 +16,7 @@ namespace TrackBack.View
     {
         private Controller.Controller controller;
         private MapFactory mapFactory;
-        private ChartFactory cF;
+        private ChartFactory chartFactory;
        
         private EnumTab content;
         List<string> selectedMainDomains;
@@ -167,8 +167,7 @@ namespace TrackBack.View
                 // Clears the earlier sort first, so only the last clicked column decides the
                 // order.
                 dataView.SortDescriptions.Clear();
-                SortDescription sd = new SortDescription(sortBy, direction);
-                dataView.SortDescriptions.Add(sd);
+                dataView.SortDescriptions.Add(new SortDescription(sortBy, direction));
                 dataView.Refresh();
 
                 
@@ -206,21 +205,18 @@ namespace TrackBack.View
             object content = new object();
             updateControlingCheckboxes();
 
-            // This unfiltered graph is fetched but not used further in this method. The views and
-            // the table both use the graph that respects ignoreZeroTraffic.
-            TrackBack.Analyzer.QuickGraph graph = (TrackBack.Analyzer.QuickGraph)controller.getDatastructure(selectedMainDomains);
             TrackBack.Analyzer.QuickGraph filteredGraph = (TrackBack.Analyzer.QuickGraph)controller.getDatastructure(selectedMainDomains, this.ignoreZeroTraffic);
             BidirectionalGraph<TrackBack.Analyzer.GraphNode, TrackBack.Analyzer.GraphEdge> currentGraph = filteredGraph.graph;
 
             switch (this.content)
             {
                 case EnumTab.CHART:
-                    if (cF == null)
+                    if (chartFactory == null)
                     {
-                        cF = new ChartFactory(controller);
+                        chartFactory = new ChartFactory(controller);
                     }
-                    cF.setMainDomains(selectedMainDomains);
-                    content = cF;
+                    chartFactory.setMainDomains(selectedMainDomains);
+                    content = chartFactory;
                     break;
                 case EnumTab.GRAPH:
                     content = new GraphSharpFactory(currentGraph);
@@ -306,8 +302,7 @@ namespace TrackBack.View
         private ObservableCollection<GraphNodeString> listForSelectedNodes(BidirectionalGraph<TrackBack.Analyzer.GraphNode, TrackBack.Analyzer.GraphEdge> currentGraph)
         {
             ObservableCollection<GraphNodeString> nodeList = new ObservableCollection<GraphNodeString>();
-            BidirectionalGraph<TrackBack.Analyzer.GraphNode, TrackBack.Analyzer.GraphEdge> graph = currentGraph;
-            foreach (TrackBack.Analyzer.GraphNode node in graph.Vertices)
+            foreach (TrackBack.Analyzer.GraphNode node in currentGraph.Vertices)
             {
                 nodeList.Add(new GraphNodeString(node));
             }
@@ -523,12 +518,12 @@ namespace TrackBack.View
         public string prepareForExport()
         {
             string delimiter = " || ";
-            string delimiter2 = ": ";
-            return Localization.Resource.Dictionary.StatisticCountry + delimiter2 + country + delimiter +
-                                     "IP" + delimiter2 + ip + delimiter +
-                                     Localization.Resource.Dictionary.StatisticMainDomain + delimiter2 + mainDomain + delimiter +
-                                     Localization.Resource.Dictionary.StatisticOverallFrequency + delimiter2 + overallFrequency + delimiter +
-                                     Localization.Resource.Dictionary.StatisticOverallTraffic + delimiter2 + overallTraffic;
+            string labelDelimiter = ": ";
+            return Localization.Resource.Dictionary.StatisticCountry + labelDelimiter + country + delimiter +
+                                     "IP" + labelDelimiter + ip + delimiter +
+                                     Localization.Resource.Dictionary.StatisticMainDomain + labelDelimiter + mainDomain + delimiter +
+                                     Localization.Resource.Dictionary.StatisticOverallFrequency + labelDelimiter + overallFrequency + delimiter +
+                                     Localization.Resource.Dictionary.StatisticOverallTraffic + labelDelimiter + overallTraffic;
 
         }
     }

@@ -33,7 +33,7 @@ namespace TrackBack.View.Validationrules
             {
                 // The Regex constructor throws on invalid syntax, which is turned into a failed
                 // result; an empty string is not parsed here and is rejected further down.
-                if (value.Length > 0) new Regex((String)value);
+                if (value.Length > 0) new Regex(value);
 
             }
             catch (Exception)
