@@ -44,8 +44,7 @@ namespace TrackBack.Crawler
                         // nothing.
                         DataTable tablesDataTable = ExtractFromTable("moz_places", folder);
                         DataTable datesDataTable = ExtractFromTable("moz_historyvisits", folder);
-                        DataRowCollection allRow = tablesDataTable.Rows;
-                        foreach (DataRow row in allRow)
+                        foreach (DataRow row in tablesDataTable.Rows)
                         {
                             // Only places with at least one row in moz_historyvisits are kept. Ids
                             // are compared as strings, and the whole visits table is scanned once

@@ -12,18 +12,18 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
     /// </summary>
     public class BrowserExtendedNavigatingEventArgs : CancelEventArgs
     {
-        private Uri _Url;
-        private string _Frame;
+        private Uri url;
+        private string frame;
         private UrlContext navigationContext;
-        private object _pDisp;
+        private object automationObject;
 
         public Uri Url
         {
-            get { return _Url; }
+            get { return url; }
         }
         public string Frame
         {
-            get { return _Frame; }
+            get { return frame; }
         }
         public UrlContext NavigationContext
         {
@@ -35,16 +35,16 @@ namespace TrackBack.Crawler.ExtendedWebbrowser
         /// </summary>
         public object AutomationObject
         {
-            get { return _pDisp; }
-            set { _pDisp = value; }
+            get { return automationObject; }
+            set { automationObject = value; }
         }
 
         public BrowserExtendedNavigatingEventArgs(object automation, Uri url, string frame, UrlContext navigationContext)
         {
-            _Url = url;
-            _Frame = frame;
+            this.url = url;
+            this.frame = frame;
             this.navigationContext = navigationContext;
-            this._pDisp = automation;
+            this.automationObject = automation;
         }
     }
 }
