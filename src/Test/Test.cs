@@ -13,7 +13,7 @@ namespace TrackBack.Test
     {
         [TestMethod]
         [TestCategory("Windows")]
-        public void TestMethod1()
+        public void mainWindowWithControllerTest()
         {
             MainWindow view = new MainWindow();
 
@@ -28,8 +28,8 @@ namespace TrackBack.Test
         [TestCategory("Windows")]
         public void filterTest()
         {
-            FilterLegalUrl filter1 = new FilterLegalUrl();
-            FilterRobotsTxt filterRobots = new FilterRobotsTxt(filter1);
+            FilterLegalUrl filterLegalUrl = new FilterLegalUrl();
+            FilterRobotsTxt filterRobots = new FilterRobotsTxt(filterLegalUrl);
             List<EnumBlacklist> list = new List<EnumBlacklist>();
             list.Add(EnumBlacklist.ADS);
             list.Add(EnumBlacklist.ALCOHOL);
@@ -38,7 +38,7 @@ namespace TrackBack.Test
 
             FromAlexaPageList alexaBlackRobots = new FromAlexaPageList(100, filterBlack);
             FromAlexaPageList alexaRobots = new FromAlexaPageList(100, filterRobots);
-            FromAlexaPageList alexa = new FromAlexaPageList(100, filter1);
+            FromAlexaPageList alexa = new FromAlexaPageList(100, filterLegalUrl);
             // Adding the robots filter and then the blacklist can only remove addresses, so each
             // stacked chain must yield no more pages than the looser one beneath it.
             Assert.IsFalse(alexaBlackRobots.getPageCount() > alexaRobots.getPageCount(), "alexaBlackRobots.getPageCount() > alexaRobots.getPageCount()");
